@@ -311,10 +311,9 @@ namespace BatteryLink
             using (ZipOutputStream s = new ZipOutputStream(this.textBox1.Text))
             {
                 var fileDir = new DirectoryInfo(Program.comm.DataPath);
-                // Every *.lz4 file in the data folder goes into the archive, not only those
-                // written in this run. The match is case-insensitive on Windows, so REF.LZ4 is
-                // included.
-                foreach (FileInfo file in fileDir.GetFiles("*.lz4"))
+                // Every *.LZ4 file in the data folder goes into the archive, not only those
+                // written in this run, in name order: PLACE entries, then REF, then ULIST.
+                foreach (FileInfo file in fileDir.GetFiles("*.LZ4").OrderBy(f => f.Name))
                 {
                     Console.WriteLine("file: {0}", file.FullName);
                     s.PutNextEntry(file.Name);

@@ -9,7 +9,7 @@ namespace BatteryLink
 		/// <summary>
 		/// 0 returns srcColor and 100 returns destColor; e.g. red 0 to 200 at 50 gives 100.
 		/// </summary>
-		public static Color Blend(Color srcColor, Color destColor, int percentage)
+		public static Color Blend(this Color srcColor, Color destColor, int percentage)
 		{
 			int R = srcColor.R + ((destColor.R - srcColor.R) * percentage / 100);
 			int G = srcColor.G + ((destColor.G - srcColor.G) * percentage / 100);

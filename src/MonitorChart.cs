@@ -69,6 +69,13 @@ namespace BatteryLink
             chart1.Series["Impedance"].ChartArea = "Impedance";
             chart1.Series["Temprature"].ChartArea = "Temprature";
 
+            // The legend cells below name these images.
+            chart1.Images.Add(new NamedImage("cancel_16", Properties.Resources.cancel_16));
+            chart1.Images.Add(new NamedImage("check_16", Properties.Resources.check_16));
+            chart1.Images.Add(new NamedImage("refresh_16", Properties.Resources.refresh_16));
+            chart1.Images.Add(new NamedImage("save_16", Properties.Resources.save_16));
+            chart1.Images.Add(new NamedImage("CameraIcon161", Properties.Resources.CameraIcon161));
+
             var legend = new Legend
                              {
                                  Alignment = StringAlignment.Center,
@@ -299,6 +306,30 @@ namespace BatteryLink
             itemCapture.Cells.Add(itemCaptureCell3);
             itemCapture.Name = @"Capture";
             legend.CustomItems.Add(itemCapture);
+
+            // Added after Capture, so items 0 to 7 keep the indices SaveCsv relies on.
+            var itemSetting = new LegendItem
+            {
+                BorderColor = Color.White,
+                BorderWidth = 2
+            };
+            var itemSettingCell1 = new LegendCell
+            {
+                CellType = LegendCellType.Image,
+                ImageTransparentColor = Color.Red,
+                Name = @"Cell1",
+                Image = @"check_16"
+            };
+            var itemSettingCell3 = new LegendCell
+            {
+                Alignment = ContentAlignment.MiddleLeft,
+                Name = @"Cell3",
+                Text = "Setting"
+            };
+            itemSetting.Cells.Add(itemSettingCell1);
+            itemSetting.Cells.Add(itemSettingCell3);
+            itemSetting.Name = @"Setting";
+            legend.CustomItems.Add(itemSetting);
 
             chart1.Legends.Add(legend);
 

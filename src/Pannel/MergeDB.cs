@@ -6,8 +6,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
-using DataLogging.Properties;
-using DataLogging;
 using System.Runtime.InteropServices;
 using BatteryLink.Properties;
 using Ionic.Zip;
@@ -250,7 +248,7 @@ namespace BatteryLink.Pannel
                 return path;
             }
 
-            string fileRoot = string.Format(@"E:\ZENVOVAN\SBS\3.Backupfiles\SBS-6500_Backup_KR13000000_2015-12-20.sdb");
+            string fileRoot = textBox11.Text;
             ZipFile zip1 = ZipFile.Read(fileRoot);
             int i = 0;
 
@@ -411,7 +409,7 @@ namespace BatteryLink.Pannel
             string path;
             string input, output;
 
-            string fileRoot = string.Format(@"E:\ZENVOVAN\SBS\3.Backupfiles\SBS-6500_Backup_KR13000000_2015-12-27.sdb");
+            string fileRoot = textBox12.Text;
             ZipFile zip1 = ZipFile.Read(fileRoot);
             int i = 0;
 
@@ -912,8 +910,8 @@ namespace BatteryLink.Pannel
                             {
                                 // get the directory info
                                 DirectoryInfo dii = new DirectoryInfo(path);
-                                // and for each *.lz4 file we find...
-                                foreach (FileInfo fi in dii.GetFiles("*.lz4"))
+                                // and for each *.LZ4 file we find, in name order...
+                                foreach (FileInfo fi in dii.GetFiles("*.LZ4").OrderBy(f => f.Name))
                                 {
                                     // ...Add this file as an entry in the zipfile archive.
                                     s.PutNextEntry(fi.Name);
@@ -1314,8 +1312,8 @@ namespace BatteryLink.Pannel
                             {
                                 // get the directory info
                                 DirectoryInfo dii = new DirectoryInfo(path);
-                                // and for each *.lz4 file we find...
-                                foreach (FileInfo fi in dii.GetFiles("*.lz4"))
+                                // and for each *.LZ4 file we find, in name order...
+                                foreach (FileInfo fi in dii.GetFiles("*.LZ4").OrderBy(f => f.Name))
                                 {
                                     // ...Add this file as an entry in the zipfile archive.
                                     s.PutNextEntry(fi.Name);
