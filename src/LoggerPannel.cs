@@ -41,7 +41,7 @@ namespace BatteryLink
             listData.View = View.Details;
             listData.FullRowSelect = true;
             foreach (string column in new[] { "No.", "Time", "Impedance", "Voltage", "Current", "Temperature" })
-                listData.Columns.Add(column, 95);
+                listData.Columns.Add(column, column == "Time" ? 150 : 85);
             Controls.AddRange(new Control[] { buttonList, buttonDelete, buttonClear, listSlots, labelHeader, listData });
             Size = new Size(740, 355);
         }
