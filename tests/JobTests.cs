@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -64,23 +65,26 @@ namespace BatteryLink.Tests
             return data;
         }
 
-        private static LegendItem Click(Chart chart, MonitorChart monitor, string name)
+        private static void Click(Chart chart, MonitorChart monitor, string name)
         {
+            Point at = Point.Empty;
             chart.Invalidate();
-            TestEnv.WaitFor(() => false, 400);
+            Assert.True(TestEnv.WaitFor(() => (at = Find(chart, name)) != Point.Empty, 5000), "no legend item " + name);
+            TestEnv.Call(monitor, "chart1_MouseDown", chart, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+        }
+
+        private static Point Find(Chart chart, string name)
+        {
             for (int y = 0; y < 80; y += 2)
             {
                 for (int x = 0; x < chart.Width; x += 2)
                 {
                     HitTestResult hit = chart.HitTest(x, y);
                     if (hit != null && hit.Object is LegendItem && ((LegendItem)hit.Object).Name == name)
-                    {
-                        TestEnv.Call(monitor, "chart1_MouseDown", chart, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-                        return (LegendItem)hit.Object;
-                    }
+                        return new Point(x, y);
                 }
             }
-            throw new Exception("no legend item " + name);
+            return Point.Empty;
         }
 
         [Fact]
@@ -90,7 +94,7 @@ namespace BatteryLink.Tests
             {
                 MonitorChart monitor = new MonitorChart();
                 monitor.Dock = DockStyle.Fill;
-                form.ClientSize = new System.Drawing.Size(766, 490);
+                form.ClientSize = new Size(766, 490);
                 form.Controls.Add(monitor);
                 form.Show();
                 Chart chart = TestEnv.Field<Chart>(monitor, "chart1");

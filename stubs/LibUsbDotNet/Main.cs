@@ -28,12 +28,10 @@ namespace LibUsbDotNet.Main
     public enum WriteEndpointID
     {
         Ep01 = 0x01,
-        Ep02 = 0x02,
     }
 
     public enum ReadEndpointID
     {
         Ep01 = 0x81,
-        Ep02 = 0x82,
     }
 }
