@@ -20,17 +20,9 @@ namespace BatteryLink
                 sfd.FileName = prefix + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
                 sfd.Filter = "PNG files (*.png)|*.png";
                 sfd.RestoreDirectory = true;
-                if (sfd.ShowDialog() != DialogResult.OK)
-                {
-                    return;
-                }
-                try
+                if (sfd.ShowDialog() == DialogResult.OK)
                 {
                     chart.SaveImage(sfd.FileName, ChartImageFormat.Png);
-                }
-                catch (Exception ex)
-                {
-                    MessageBox.Show(ex.Message);
                 }
             }
         }
