@@ -223,14 +223,16 @@ namespace BatteryLink.DataSetTableAdapters
             string[] names = data.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray();
             string[] keys = data.PrimaryKey.Select(c => c.ColumnName).ToArray();
             string where = " WHERE " + string.Join(" AND ", keys.Select(k => k + " = @k_" + k));
+            string insert = "INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select(n => "@" + n)) + ")";
+            string update = "UPDATE " + table + " SET " + string.Join(", ", names.Select(n => n + " = @" + n)) + where;
             foreach (DataRow row in data.Rows)
             {
-                var values = names.Select(n => new KeyValuePair<string, object>("@" + n, row.RowState == DataRowState.Deleted ? null : row[n]));
+                var values = names.Select(n => new KeyValuePair<string, object>("@" + n, row[n]));
                 var keyValues = keys.Select(k => new KeyValuePair<string, object>("@k_" + k, row[k, DataRowVersion.Original]));
                 if (row.RowState == DataRowState.Added)
-                    count += Execute("INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select(n => "@" + n)) + ")", values);
+                    count += Execute(insert, values);
                 else if (row.RowState == DataRowState.Modified)
-                    count += Execute("UPDATE " + table + " SET " + string.Join(", ", names.Select(n => n + " = @" + n)) + where, values.Concat(keyValues));
+                    count += Execute(update, values.Concat(keyValues));
                 else if (row.RowState == DataRowState.Deleted)
                     count += Execute("DELETE FROM " + table + where, keyValues);
             }
