@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -256,33 +257,50 @@ namespace BatteryLink.Tests
             TestEnv.Call(merge, handler, box, EventArgs.Empty);
         }
 
-        [Fact]
-        public void TheChosenSourceStringsAreAppendedWithTheirReferencesMapped()
+        /// <summary>
+        /// Merges the source strings chosen as from and to (indices in strings, the list the
+        /// panel shows for the source) into the destination; returns the output's entries.
+        /// </summary>
+        private static Dictionary<string, byte[]> Merge(string source, string destination, string[] strings, int from, int to)
         {
-            TestEnv.Start();
-            // Reference 1 is the same in both backups, reference 2 is not.
-            TesterMemory.Write(new[] { 1, 2, 3 }, new[] { 1, 2 }, r => r == 1 ? "shared" : "source");
-            string source = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "source.sdb"));
-            TesterMemory.Write(new[] { 1, 2 }, new[] { 1, 2 }, r => r == 1 ? "shared" : "destination");
-            string destination = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "destination.sdb"));
-            string output = Path.Combine(TestEnv.Root, "merged.sdb");
-
+            string output = Path.Combine(TestEnv.Root, "merged-" + Guid.NewGuid().ToString("N") + ".sdb");
             using (MergeDB merge = new MergeDB())
             {
                 TestEnv.Field<TextBox>(merge, "textBox11").Text = source;
                 TestEnv.Call(merge, "ExtractSdbFile1", true);
-                Assert.Equal(new[] { true, true, true, false }, TestEnv.Field<bool[]>(merge, "bSrcUnit").Take(4).ToArray());
-                TestEnv.Field<ComboBox>(merge, "comboBox1").Items.AddRange(new object[] { "STRING 1", "STRING 2", "STRING 3" });
-                Choose(merge, "comboBox1", "comboBox1_SelectionChangeCommitted", 0);
-                Choose(merge, "comboBox2", "comboBox2_SelectionChangeCommitted", 1);
+                bool[] units = TestEnv.Field<bool[]>(merge, "bSrcUnit");
+                Assert.Equal(strings, Enumerable.Range(0, 250).Where(i => units[i]).Select(i => "STRING " + (i + 1)).ToArray());
+                TestEnv.Field<ComboBox>(merge, "comboBox1").Items.AddRange(strings);
+                Choose(merge, "comboBox1", "comboBox1_SelectionChangeCommitted", from);
+                Choose(merge, "comboBox2", "comboBox2_SelectionChangeCommitted", to);
                 TestEnv.Field<TextBox>(merge, "textBox12").Text = destination;
                 TestEnv.Call(merge, "ExtractSdbFile2", true);
                 TestEnv.Field<TextBox>(merge, "textBox15").Text = output;
                 TestEnv.Call(merge, "bitmapButton1_Click", null, EventArgs.Empty);
                 Assert.Equal("Done!!", TestEnv.Field<TextBox>(merge, "textBox13").Text);
             }
+            return TesterMemory.Unpack(output);
+        }
 
-            var files = TesterMemory.Unpack(output);
+        /// <summary>
+        /// Backs up source units and a destination of units 1 and 2; reference 1 is the same in
+        /// both backups, reference 2 is not.
+        /// </summary>
+        private static string[] Backups(int[] sourceUnits)
+        {
+            TesterMemory.Write(sourceUnits, new[] { 1, 2 }, r => r == 1 ? "shared" : "source");
+            string source = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "source-" + Guid.NewGuid().ToString("N") + ".sdb"));
+            TesterMemory.Write(new[] { 1, 2 }, new[] { 1, 2 }, r => r == 1 ? "shared" : "destination");
+            return new[] { source, BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "destination-" + Guid.NewGuid().ToString("N") + ".sdb")) };
+        }
+
+        [Fact]
+        public void TheChosenSourceStringsAreAppendedWithTheirReferencesMapped()
+        {
+            TestEnv.Start();
+            string[] backups = Backups(new[] { 1, 2, 3 });
+            var files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 2", "STRING 3" }, 0, 1);
+
             Assert.Equal(new[] { "PLACE001", "PLACE002", "PLACE003", "PLACE004", "REF", "ULIST" }, files.Keys.OrderBy(k => k).ToArray());
             byte[] list = files["ULIST"];
             Assert.Equal(new[] { "UNIT 1", "UNIT 2", "UNIT 1", "UNIT 2", "" }, Enumerable.Range(1, 5).Select(u => TesterMemory.UnitName(list, u)).ToArray());
@@ -292,6 +310,14 @@ namespace BatteryLink.Tests
             Assert.Equal(new[] { "REF 1 shared", "REF 2 destination", "REF 2 source" }, Enumerable.Range(1, 3).Select(r => TesterMemory.RefText(reference, r)).ToArray());
             Assert.False(TesterMemory.RefInUse(reference, 4));
             Assert.Equal(TesterMemory.SlotFile(2, 2), files["PLACE004"]);
+
+            // A source whose units have a gap: STRING 3 is unit 3, not the list's second unit.
+            backups = Backups(new[] { 1, 3 });
+            files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 3" }, 1, 1);
+            Assert.Equal(new[] { "PLACE001", "PLACE002", "PLACE003", "REF", "ULIST" }, files.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal("UNIT 3", TesterMemory.UnitName(files["ULIST"], 3));
+            Assert.Equal(3, TesterMemory.UnitReference(files["ULIST"], 3));
+            Assert.Equal(TesterMemory.SlotFile(3, 2), files["PLACE003"]);
         }
     }
 

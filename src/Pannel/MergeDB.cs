@@ -960,13 +960,13 @@ namespace BatteryLink.Pannel
         }
 
         /// <summary>
-        /// Sets the start of the source range. The end is reset to the same index, so a single
-        /// string is merged unless comboBox2 is used. comboBox2 is refilled after every start
-        /// choice.
+        /// Sets the start of the source range to the chosen string's unit. The end is reset to the
+        /// same unit, so a single string is merged unless comboBox2 is used. comboBox2 is
+        /// refilled after every start choice.
         /// </summary>
         private void comboBox1_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            unitNumBegin = ((ComboBox)sender).SelectedIndex;
+            unitNumBegin = int.Parse(((ComboBox)sender).SelectedItem.ToString().Substring("STRING ".Length)) - 1;
             unitNumEnd = unitNumBegin;
 
             comboBox2.Items.Clear();
@@ -982,11 +982,11 @@ namespace BatteryLink.Pannel
         }
 
         /// <summary>
-        /// Sets the inclusive end of the source range.
+        /// Sets the inclusive end of the source range to the chosen string's unit.
         /// </summary>
         private void comboBox2_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            unitNumEnd = ((ComboBox)sender).SelectedIndex;
+            unitNumEnd = int.Parse(((ComboBox)sender).SelectedItem.ToString().Substring("STRING ".Length)) - 1;
         }
 
         private void textBox14_TextChanged(object sender, EventArgs e)
