@@ -197,21 +197,13 @@ namespace BatteryLink.DataSetTableAdapters
 
         public TTable GetData()
         {
-            TTable data = new TTable();
-            lock (Connection)
+            return Connected(() =>
             {
-                Connection.Open();
-                try
-                {
-                    using (SqlCeCommand cmd = new SqlCeCommand("SELECT * FROM " + table, Connection))
-                        data.Load(cmd.ExecuteReader());
-                }
-                finally
-                {
-                    Connection.Close();
-                }
-            }
-            return data;
+                TTable data = new TTable();
+                using (SqlCeCommand cmd = new SqlCeCommand("SELECT * FROM " + table, Connection))
+                    data.Load(cmd.ExecuteReader());
+                return data;
+            });
         }
 
         /// <summary>
@@ -225,17 +217,21 @@ namespace BatteryLink.DataSetTableAdapters
             string where = " WHERE " + string.Join(" AND ", keys.Select(k => k + " = @k_" + k));
             string insert = "INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select(n => "@" + n)) + ")";
             string update = "UPDATE " + table + " SET " + string.Join(", ", names.Select(n => n + " = @" + n)) + where;
-            foreach (DataRow row in data.Rows)
+            Connected(() =>
             {
-                var values = names.Select(n => new KeyValuePair<string, object>("@" + n, row[n]));
-                var keyValues = keys.Select(k => new KeyValuePair<string, object>("@k_" + k, row[k, DataRowVersion.Original]));
-                if (row.RowState == DataRowState.Added)
-                    count += Execute(insert, values);
-                else if (row.RowState == DataRowState.Modified)
-                    count += Execute(update, values.Concat(keyValues));
-                else if (row.RowState == DataRowState.Deleted)
-                    count += Execute("DELETE FROM " + table + where, keyValues);
-            }
+                foreach (DataRow row in data.Rows)
+                {
+                    var values = names.Select(n => new KeyValuePair<string, object>("@" + n, row[n]));
+                    var keyValues = keys.Select(k => new KeyValuePair<string, object>("@k_" + k, row[k, DataRowVersion.Original]));
+                    if (row.RowState == DataRowState.Added)
+                        count += Run(insert, values);
+                    else if (row.RowState == DataRowState.Modified)
+                        count += Run(update, values.Concat(keyValues));
+                    else if (row.RowState == DataRowState.Deleted)
+                        count += Run("DELETE FROM " + table + where, keyValues);
+                }
+                return count;
+            });
             data.AcceptChanges();
             return count;
         }
@@ -247,17 +243,29 @@ namespace BatteryLink.DataSetTableAdapters
 
         protected int Execute(string sql, IEnumerable<KeyValuePair<string, object>> parameters)
         {
+            return Connected(() => Run(sql, parameters));
+        }
+
+        // Needs the connection open.
+        private int Run(string sql, IEnumerable<KeyValuePair<string, object>> parameters)
+        {
+            using (SqlCeCommand cmd = new SqlCeCommand(sql, Connection))
+            {
+                foreach (KeyValuePair<string, object> p in parameters)
+                    cmd.Parameters.AddWithValue(p.Key, p.Value);
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
+        // Runs work with the connection open, one caller at a time.
+        private T Connected<T>(Func<T> work)
+        {
             lock (Connection)
             {
                 Connection.Open();
                 try
                 {
-                    using (SqlCeCommand cmd = new SqlCeCommand(sql, Connection))
-                    {
-                        foreach (KeyValuePair<string, object> p in parameters)
-                            cmd.Parameters.AddWithValue(p.Key, p.Value);
-                        return cmd.ExecuteNonQuery();
-                    }
+                    return work();
                 }
                 finally
                 {
