@@ -186,6 +186,11 @@ namespace BatteryLink
                 label3.Text = "[ 2 / 5 ] Download battery reference...";
             }));
 
+            // The files that earlier backups left in the data folder are removed, so the archive
+            // holds only those that this run writes.
+            foreach (string old in Directory.GetFiles(Program.comm.DataPath, "*.LZ4"))
+                File.Delete(old);
+
             ProtocolSendRefFile CmdRefFile = new ProtocolSendRefFile();
             CmdRefFile.PrepareSend();
             Program.comm.AddCommand(1000, CmdRefFile);
@@ -311,8 +316,8 @@ namespace BatteryLink
             using (ZipOutputStream s = new ZipOutputStream(this.textBox1.Text))
             {
                 var fileDir = new DirectoryInfo(Program.comm.DataPath);
-                // Every *.LZ4 file in the data folder goes into the archive, not only those
-                // written in this run, in name order: PLACE entries, then REF, then ULIST.
+                // Every *.LZ4 file in the data folder, all written in this run, goes into the
+                // archive in name order: PLACE entries, then REF, then ULIST.
                 foreach (FileInfo file in fileDir.GetFiles("*.LZ4").OrderBy(f => f.Name))
                 {
                     Console.WriteLine("file: {0}", file.FullName);

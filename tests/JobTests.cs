@@ -208,6 +208,11 @@ namespace BatteryLink.Tests
             TestEnv.Start();
             foreach (string n in names)
                 Assert.Equal(before[n], TesterMemory.Read(n + ".DAT"));
+
+            // A second backup, of units 1 and 2, takes none of the files that the first one wrote.
+            TesterMemory.Write(new[] { 1, 2 }, new[] { 1, 2 }, r => "");
+            using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(MakeBackup(Path.Combine(TestEnv.Root, "second.sdb"))))
+                Assert.Equal(new[] { "PLACE001.LZ4", "PLACE002.LZ4", "REF.LZ4", "ULIST.LZ4" }, zip.EntryFileNames.ToArray());
         }
 
         [Fact]
