@@ -288,14 +288,14 @@ namespace BatteryLink.Tests
         }
 
         /// <summary>
-        /// Backs up source units and a destination of units 1 and 2; reference 1 is the same in
-        /// both backups, reference 2 is not.
+        /// Backs up source units naming sourceRefs in turn, and a destination of units 1 and 2
+        /// naming destinationRefs; reference 1 is the same in both backups, the others are not.
         /// </summary>
-        private static string[] Backups(int[] sourceUnits)
+        private static string[] Backups(int[] sourceUnits, int[] sourceRefs, int[] destinationRefs)
         {
-            TesterMemory.Write(sourceUnits, new[] { 1, 2 }, r => r == 1 ? "shared" : "source");
+            TesterMemory.Write(sourceUnits, sourceRefs, r => r == 1 ? "shared" : "source");
             string source = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "source-" + Guid.NewGuid().ToString("N") + ".sdb"));
-            TesterMemory.Write(new[] { 1, 2 }, new[] { 1, 2 }, r => r == 1 ? "shared" : "destination");
+            TesterMemory.Write(new[] { 1, 2 }, destinationRefs, r => r == 1 ? "shared" : "destination");
             return new[] { source, BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "destination-" + Guid.NewGuid().ToString("N") + ".sdb")) };
         }
 
@@ -303,7 +303,7 @@ namespace BatteryLink.Tests
         public void TheChosenSourceStringsAreAppendedWithTheirReferencesMapped()
         {
             TestEnv.Start();
-            string[] backups = Backups(new[] { 1, 2, 3 });
+            string[] backups = Backups(new[] { 1, 2, 3 }, new[] { 1, 2 }, new[] { 1, 2 });
             var files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 2", "STRING 3" }, 0, 1);
 
             Assert.Equal(new[] { "PLACE001", "PLACE002", "PLACE003", "PLACE004", "REF", "ULIST" }, files.Keys.OrderBy(k => k).ToArray());
@@ -317,12 +317,19 @@ namespace BatteryLink.Tests
             Assert.Equal(TesterMemory.SlotFile(2, 2), files["PLACE004"]);
 
             // A source whose units have a gap: STRING 3 is unit 3, not the list's second unit.
-            backups = Backups(new[] { 1, 3 });
+            backups = Backups(new[] { 1, 3 }, new[] { 1, 2 }, new[] { 1, 2 });
             files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 3" }, 1, 1);
             Assert.Equal(new[] { "PLACE001", "PLACE002", "PLACE003", "REF", "ULIST" }, files.Keys.OrderBy(k => k).ToArray());
             Assert.Equal("UNIT 3", TesterMemory.UnitName(files["ULIST"], 3));
             Assert.Equal(3, TesterMemory.UnitReference(files["ULIST"], 3));
             Assert.Equal(TesterMemory.SlotFile(3, 2), files["PLACE003"]);
+
+            // A range over that gap keeps the deleted unit's record empty and gives it no file.
+            files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 3" }, 0, 1);
+            Assert.Equal(new[] { "PLACE001", "PLACE002", "PLACE003", "PLACE005", "REF", "ULIST" }, files.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal(new[] { "UNIT 1", "", "UNIT 3" }, Enumerable.Range(3, 3).Select(u => TesterMemory.UnitName(files["ULIST"], u)).ToArray());
+            Assert.Equal(TesterMemory.SlotFile(1, 2), files["PLACE003"]);
+            Assert.Equal(TesterMemory.SlotFile(3, 2), files["PLACE005"]);
         }
     }
 

@@ -876,8 +876,10 @@ namespace BatteryLink.Pannel
 
                             // PLACE files are renumbered by position: source PLACE(l+1) becomes
                             // destination PLACE(count2+1). With l = 2 and count2 = 7, PLACE003.LZ4
-                            // is copied over PLACE008.LZ4. A number of 250 or more stops the loop
-                            // with a message, and the files already copied stay in place.
+                            // is copied over PLACE008.LZ4. A backup holds files only of units in
+                            // use, so an empty record of the block gets none. A number of 250 or
+                            // more stops the loop with a message, and the files already copied
+                            // stay in place.
                             int count2 = unitDestBeginUnit;
                             for (int l = unitNumBegin; l <= unitNumEnd; l++)
                             {
@@ -889,7 +891,7 @@ namespace BatteryLink.Pannel
                                 {
                                     // The third argument lets the copy replace a destination unit
                                     // that already has this number.
-                                    File.Copy(srcfile, desfile, true);
+                                    if (bSrcUnit[l]) File.Copy(srcfile, desfile, true);
                                 }
                                 else
                                 {
@@ -1294,7 +1296,7 @@ namespace BatteryLink.Pannel
                                 string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", num4) + ".LZ4";
                                 if (num3 < 250 && num4 < 250)
                                 {
-                                    File.Copy(srcfile, desfile, true);
+                                    if (bSrcUnit[l]) File.Copy(srcfile, desfile, true);
                                 }
                                 else
                                 {
