@@ -330,6 +330,12 @@ namespace BatteryLink.Tests
             Assert.Equal(new[] { "UNIT 1", "", "UNIT 3" }, Enumerable.Range(3, 3).Select(u => TesterMemory.UnitName(files["ULIST"], u)).ToArray());
             Assert.Equal(TesterMemory.SlotFile(1, 2), files["PLACE003"]);
             Assert.Equal(TesterMemory.SlotFile(3, 2), files["PLACE005"]);
+
+            // Two source references that the destination lacks each take their own free entry.
+            backups = Backups(new[] { 1, 2, 3 }, new[] { 1, 2, 4 }, new[] { 1, 3 });
+            files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 2", "STRING 3" }, 0, 2);
+            Assert.Equal(new[] { 1, 2, 4 }, Enumerable.Range(3, 3).Select(u => TesterMemory.UnitReference(files["ULIST"], u)).ToArray());
+            Assert.Equal(new[] { "REF 1 shared", "REF 2 source", "REF 3 destination", "REF 4 source" }, Enumerable.Range(1, 4).Select(r => TesterMemory.RefText(files["REF"], r)).ToArray());
         }
     }
 

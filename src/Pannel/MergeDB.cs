@@ -703,7 +703,8 @@ namespace BatteryLink.Pannel
                                 // 2048 bytes are identical becomes the mapping. elfk counts the
                                 // used destination slots seen. When it reaches dNumDestDB without
                                 // a match, the source entry is copied into the lowest destination
-                                // slot whose flag is clear, and that slot's bitmap bit is set.
+                                // slot whose flag is clear, and that slot's flag and bitmap bit
+                                // are set, so the entries after it count the slot as used.
                                 // Only slots 0..199 are looked at, although the bitmap holds 1000
                                 // flags.
                                 for (int src = 0; src < 200; src++)
@@ -747,6 +748,8 @@ namespace BatteryLink.Pannel
                                                         int a = (128 >> p);
                                                         int b = bytes1[k];
                                                         bytes1[k] = (byte)(b | a);
+                                                        bDestDB[elf] = true;
+                                                        dNumDestDB++;
                                                         break;
                                                     }
                                                 }
@@ -1171,6 +1174,8 @@ namespace BatteryLink.Pannel
                                                         int a = (128 >> p);
                                                         int b = bytes1[k];
                                                         bytes1[k] = (byte)(b | a);
+                                                        bDestDB[elf] = true;
+                                                        dNumDestDB++;
                                                         break;
                                                     }
                                                 }
