@@ -25,7 +25,8 @@ namespace BatteryLink
 		{
 			InitializeComponent();
 			msgFilter = new WheelMessageFilter(this);
-			// The filter sees every message of this thread's message loop, not only the wheel's.
+			// The filter sees every message of this thread's message loop, not only the wheel's,
+			// until Dispose removes it.
 			Application.AddMessageFilter(msgFilter);
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
 
@@ -86,6 +87,7 @@ namespace BatteryLink
 			e.Graphics.DrawImage(backgroundImage, Width / 2 - InnerCircleRadius, Height / 2 - InnerCircleRadius, InnerCircleRadius * 2, InnerCircleRadius * 2);
 
 			Brush brush = new SolidBrush(Color.LightSlateGray);
+			penShadow.Dispose();
 			penShadow = new Pen(Color.FromArgb(200, 30, 30, 30), 1);
 			PointF center = new PointF((float) (this.Width / 2), (float) (this.Height / 2));
 			for (int i = 0; i < NumOfSpoke; i++)
@@ -95,8 +97,12 @@ namespace BatteryLink
 				e.Graphics.FillEllipse(brush, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * (int) i).X - 5, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * (int) i).Y - 5, 10, 10);
 			}
 
+			brush.Dispose();
 			brush = new SolidBrush(Color.DarkBlue);
 			e.Graphics.FillEllipse(brush, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * this.SpokePosition).X - 5, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * this.SpokePosition).Y - 5, 10, 10);
+			brush.Dispose();
+			penShadow.Dispose();
+			penOuter.Dispose();
 
 			base.OnPaint(e);
 		}
@@ -131,9 +137,12 @@ namespace BatteryLink
 				Brush brush = new SolidBrush(Color.DarkOrange);
 				// This is painted straight to the screen; the Invalidate below repaints over it,
 				// so the orange shows only briefly.
-				CreateGraphics().FillEllipse(brush, Width / 2 - InnerCircleRadius, Height / 2 - InnerCircleRadius, InnerCircleRadius * 2, InnerCircleRadius * 2);
+				Graphics graphics = CreateGraphics();
+				graphics.FillEllipse(brush, Width / 2 - InnerCircleRadius, Height / 2 - InnerCircleRadius, InnerCircleRadius * 2, InnerCircleRadius * 2);
+				graphics.Dispose();
+				brush.Dispose();
 				args = new WheelRotationEventArgs(WheelRotation.Preess);
-				OnWheelRotated(this, args);
+				OnWheelRotated?.Invoke(this, args);
 				Invalidate();
 				return;
 			}
@@ -164,7 +173,7 @@ namespace BatteryLink
 		{
 			SpokePositionUp();
 			var args = new WheelRotationEventArgs(WheelRotation.Clockwise);
-			OnWheelRotated(this, args);
+			OnWheelRotated?.Invoke(this, args);
 			Invalidate();
 		}
 
@@ -172,7 +181,7 @@ namespace BatteryLink
 		{
 			SpokePositionDown();
 			var args = new WheelRotationEventArgs(WheelRotation.Counterclockwise);
-			OnWheelRotated(this, args);
+			OnWheelRotated?.Invoke(this, args);
 			Invalidate();
 		}
 		#endregion
@@ -192,6 +201,10 @@ namespace BatteryLink
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing)
+			{
+				Application.RemoveMessageFilter(msgFilter);
 			}
 			base.Dispose(disposing);
 		}

@@ -21,7 +21,9 @@ namespace BatteryLink
             // dispatch too.
             if (0x20A == msg.Msg && true == w.Onmouse)
             {
-                int nDelta = (int)msg.WParam;
+                // The signed delta is the high word of the low 32 bits; the low word holds the
+                // keys and buttons held.
+                int nDelta = (short)((long)msg.WParam >> 16);
 
                 if(nDelta > 0)
                 {

@@ -134,12 +134,15 @@ namespace BatteryLink.Tests
         public void WheelMessagesTurnTheDialOnlyWhileThePointerIsOverIt()
         {
             wheel dial = new wheel();
+            // A dial with no handler yet turns all the same.
+            dial.RotateClockwise();
             WheelRotation? turned = null;
             dial.OnWheelRotated += (sender, e) => turned = e.Direction;
             WheelMessageFilter filter = new WheelMessageFilter(dial);
 
             Message up = Message.Create(IntPtr.Zero, 0x20A, new IntPtr(120 << 16), IntPtr.Zero);
-            Message down = Message.Create(IntPtr.Zero, 0x20A, new IntPtr(-120 << 16), IntPtr.Zero);
+            // Down with Ctrl held, as a 64-bit process gets it: delta 0xFF88 in the high word.
+            Message down = Message.Create(IntPtr.Zero, 0x20A, new IntPtr(0xFF880008L), IntPtr.Zero);
             filter.PreFilterMessage(ref up);
             Assert.Null(turned);
 
@@ -148,6 +151,11 @@ namespace BatteryLink.Tests
             Assert.Equal(WheelRotation.Counterclockwise, turned);
             filter.PreFilterMessage(ref down);
             Assert.Equal(WheelRotation.Clockwise, turned);
+            // A zero delta with Ctrl held turns it neither way.
+            turned = null;
+            Message still = Message.Create(IntPtr.Zero, 0x20A, new IntPtr(8), IntPtr.Zero);
+            filter.PreFilterMessage(ref still);
+            Assert.Null(turned);
         }
     }
 
