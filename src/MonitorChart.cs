@@ -523,9 +523,10 @@ namespace BatteryLink
         /// </summary>
         public void AddPoint(MeterData val)
         {
-            // The time origin is taken while the chart has no points, which includes right after
-            // ResetGraph. The zoom bar is also reset then, so elapsed seconds start again from 0.
-            if (chart1.Series[0].Points.Count == 0)
+            // The time origin is taken from the first reading while the chart has no points and
+            // none is queued, which includes right after ResetGraph. The zoom bar is also reset
+            // then, so elapsed seconds start again from 0.
+            if (chart1.Series[0].Points.Count == 0 && buffer.Count == 0)
             {
                 graphStartTime = val.Time;
                 zoomBar1.StartValue = 0;
@@ -639,8 +640,9 @@ namespace BatteryLink
         {
             // One buffered reading is plotted per tick, so the timer interval limits how fast the
             // chart can catch up. While the mouse is over the zoom bar nothing is plotted, so the
-            // view does not move under the user. Readings keep queuing in buffer meanwhile.
-            if (buffer.Count> 0 && !zoomBar1.MouseIn)
+            // view does not move under the user, nor while an export reads the points. Readings
+            // keep queuing in buffer meanwhile.
+            if (buffer.Count> 0 && !zoomBar1.MouseIn && !backgroundWorker1.IsBusy)
             {
                 var val = buffer[0];
                 var impedance = val.impedance.ValueToFloat();
@@ -986,12 +988,13 @@ namespace BatteryLink
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
             backgroundWorker1.ReportProgress(0);
+            OleDbConnection excelConn = null;
             try
             {
                 // Drops the last four characters of the chosen path, so it assumes a
                 // four-character extension such as ".xls". For example, "LOG_x.xls" becomes
                 // "LOG_x".
-                var excelConn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + savePath.Remove(savePath.Length-4,4) + ";Extended Properties=Excel 8.0");
+                excelConn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + savePath.Remove(savePath.Length-4,4) + ";Extended Properties=Excel 8.0");
                 excelConn.Open();
                 // Only the column names depend on the language setting. The column types and order
                 // are the same in both schemas.
@@ -1038,9 +1041,11 @@ namespace BatteryLink
             }
             catch (Exception ex)
             {
-                // Any export error is written to the console and otherwise swallowed.
-                // RunWorkerCompleted still runs and restores the panel and legend.
+                // Any export error is written to the console, the connection is released, and
+                // the error is handed on to RunWorkerCompleted, which shows it.
                 Console.WriteLine(ex);
+                if (excelConn != null) excelConn.Dispose();
+                throw;
             }
         }
 
@@ -1054,6 +1059,10 @@ namespace BatteryLink
             // Restores the Save text and the Reset icon that SaveCsv changed, whether the export
             // finished, failed or was cancelled.
             panel2.Visible = false;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+            }
             chart1.Legends["Default"].CustomItems[6].Cells["Cell3"].Text = Program.ResourceManager.GetString("SAVE");
             chart1.Legends["Default"].CustomItems[5].Cells["Cell1"].Image = "refresh_16";
         }

@@ -96,8 +96,8 @@ namespace BatteryLink
             innerRectangleMax.Width = outerRectangle.Width - 4;
             innerRectangleMax.Height = outerRectangle.Height - 4;
             // Layout maps view values to pixels as fractions of endValue - startValue, measured
-            // from zero rather than from startValue. For example, with totalLength 1000, view
-            // 250..750 and a 400 px track, the box spans x+100 to x+300.
+            // from startValue. For example, with startValue 0, totalLength 1000, view 250..750
+            // and a 400 px track, the box spans x+100 to x+300.
             totalLength = endValue - startValue;
             // A zero range would divide by zero, so the box fills the whole track.
             if (totalLength == 0)
@@ -107,8 +107,8 @@ namespace BatteryLink
             }
             else
             {
-                innerRectangle.X = innerRectangleMax.Left + Convert.ToInt32(((double)viewStartValue / (double)totalLength) * innerRectangleMax.Width);
-                innerRectangle.Width = innerRectangleMax.Left + Convert.ToInt32(((double)viewEndValue / (double)totalLength) * innerRectangleMax.Width) - innerRectangle.X;
+                innerRectangle.X = innerRectangleMax.Left + Convert.ToInt32(((double)(viewStartValue - startValue) / (double)totalLength) * innerRectangleMax.Width);
+                innerRectangle.Width = innerRectangleMax.Left + Convert.ToInt32(((double)(viewEndValue - startValue) / (double)totalLength) * innerRectangleMax.Width) - innerRectangle.X;
             }
             e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             innerRectangle.Height = innerRectangleMax.Height;
@@ -119,10 +119,12 @@ namespace BatteryLink
             GraphicsPath path = RoundedRectangle.Create(this.outerRectangle, 3);
             e.Graphics.FillPath(bkgBrush, path);
             SolidBrush innerBoxBrush = new SolidBrush(this.innerBoxColor);
+            path.Dispose();
             path = RoundedRectangle.Create(this.innerRectangle, 2);
             e.Graphics.FillPath(innerBoxBrush, path);
             int top = innerRectangle.Y + 1;
             int bottom = innerRectangle.Bottom - 1;
+            edgePen.Dispose();
             edgePen = new Pen(Color.Black, 1);
             e.Graphics.DrawLine(edgePen, innerRectangle.X + 2, top, innerRectangle.X + 2, bottom);
             e.Graphics.DrawLine(edgePen, innerRectangle.X + 4, top, innerRectangle.X + 4, bottom);
@@ -148,6 +150,8 @@ namespace BatteryLink
             e.Graphics.DrawString(str, sFont, sBrush, EndRect.Left + (EndRect.Width - strSize.Width) / 2, EndRect.Top + (EndRect.Height - strSize.Height) / 2);
             edgePen.Dispose();
             bkgBrush.Dispose();
+            innerBoxBrush.Dispose();
+            path.Dispose();
             sFont.Dispose();
             sBrush.Dispose();
             base.OnPaint(e);
@@ -273,8 +277,8 @@ namespace BatteryLink
                 // rounded to long. A division by a zero track width gives a non-finite value that
                 // Convert.ToInt64 rejects.
                 totalLength = endValue - startValue;
-                viewStartValue = Convert.ToInt64(((double)(innerRectangle.Left - innerRectangleMax.Left) / innerRectangleMax.Width) * totalLength);
-                viewEndValue = Convert.ToInt64(((double)(innerRectangle.Right - innerRectangleMax.Left) / innerRectangleMax.Width) * totalLength);
+                viewStartValue = startValue + Convert.ToInt64(((double)(innerRectangle.Left - innerRectangleMax.Left) / innerRectangleMax.Width) * totalLength);
+                viewEndValue = startValue + Convert.ToInt64(((double)(innerRectangle.Right - innerRectangleMax.Left) / innerRectangleMax.Width) * totalLength);
             }
             base.OnMouseMove(e);
         }

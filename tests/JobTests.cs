@@ -103,13 +103,17 @@ namespace BatteryLink.Tests
                 TestEnv.Field<CheckBox>(monitor, "checkBox2").Checked = true;
 
                 DateTime start = new DateTime(2026, 1, 1, 12, 0, 0);
+                // The first two readings are queued before the first tick; the time starts at the first.
                 for (int s = 0; s <= 25; s++)
                 {
                     monitor.AddPoint(Reading(start.AddSeconds(s), (uint)(120 + s % 2)));
-                    TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
+                    if (s > 0)
+                        TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
                 }
+                TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
 
                 Assert.Equal(26, chart.Series["Volt"].Points.Count);
+                Assert.Equal(0, chart.Series["Volt"].Points[0].XValue);
                 Assert.Equal(25, chart.Series["Volt"].Points[25].XValue);
                 Assert.Equal(12.1, chart.Series["Volt"].Points[25].YValues[0], 3);
                 Assert.Equal(start.AddSeconds(25), chart.Series["Volt"].Points[25].Tag);
@@ -128,6 +132,21 @@ namespace BatteryLink.Tests
                 Assert.True(chart.ChartAreas["ALL2"].Visible);
                 Click(chart, monitor, "Setting");
                 Assert.True(TestEnv.Field<Panel>(monitor, "panel1").Visible);
+
+                // While an export runs no reading is plotted, and its failure is shown. With no path
+                // chosen it fails before it reaches the workbook, which Mono has no OleDb for.
+                BackgroundWorker save = TestEnv.Field<BackgroundWorker>(monitor, "backgroundWorker1");
+                var texts = TesterMemory.AnsweringMessageBoxes(DialogResult.OK, () =>
+                {
+                    save.RunWorkerAsync();
+                    monitor.AddPoint(Reading(start.AddSeconds(26), 120));
+                    TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
+                    Assert.Equal(26, chart.Series["Volt"].Points.Count);
+                    Assert.True(TestEnv.WaitFor(() => !save.IsBusy));
+                });
+                Assert.Single(texts);
+                TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
+                Assert.Equal(27, chart.Series["Volt"].Points.Count);
             }
         }
     }
