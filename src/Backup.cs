@@ -123,7 +123,9 @@ namespace BatteryLink
             consoleProcess.Start();
             consoleProcess.WaitForExit(60000);
 
-            return consoleProcess.ExitCode;
+            int exitCode = consoleProcess.ExitCode;
+            consoleProcess.Dispose();
+            return exitCode;
         }
 
         private void buttonBackupBrowse_Click(object sender, EventArgs e)
@@ -132,10 +134,12 @@ namespace BatteryLink
             this.saveFileDialog1.Title = "Save a Backup File";
             // Suggests a name built from the serial number and today's date in yyyy-MM-dd form.
             this.saveFileDialog1.FileName = "DALTETEC-6500_Backup_" + Program.comm.SerialNum + "_" + String.Format("{0:yyyy-MM-dd}", DateTime.Now);
-            this.saveFileDialog1.ShowDialog();
-            // textBox1 is read-only, so only this dialog sets the destination. The empty check
-            // before starting relies on that.
-            this.textBox1.Text = this.saveFileDialog1.FileName;
+            // textBox1 is read-only, so only this dialog sets the destination, and only when it is
+            // confirmed. The empty check before starting relies on that.
+            if (this.saveFileDialog1.ShowDialog() == DialogResult.OK)
+            {
+                this.textBox1.Text = this.saveFileDialog1.FileName;
+            }
         }
 
         private void BackupWorker_DoWork(object sender, DoWorkEventArgs e)
@@ -395,6 +399,11 @@ namespace BatteryLink
 
         private void BackupWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A run that threw reports its error; the icon is still the error one DoWork set.
+            if (e.Error != null)
+            {
+                backupResult = e.Error.Message;
+            }
             MessageBox.Show(backupResult, "Restoration", MessageBoxButtons.OK, backupMsgIcon, MessageBoxDefaultButton.Button1);
 
             this.Invoke(new System.Windows.Forms.MethodInvoker(() =>
@@ -582,6 +591,11 @@ namespace BatteryLink
             // two-second sleep above runs on the UI thread and blocks the form.
             Program.comm.Writer.Write(ResetMsg.RawMessage, 1000000, out bytesWritten);
             Program.comm.Disconnect();
+            // A run that threw reports its error; the icon is still the error one DoWork set.
+            if (e.Error != null)
+            {
+                restoreResult = e.Error.Message;
+            }
             MessageBox.Show(restoreResult, "Restoration", MessageBoxButtons.OK, restoreMsgIcon, MessageBoxDefaultButton.Button1);
 
             this.Invoke(new System.Windows.Forms.MethodInvoker(() =>

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using BatteryLink.Pannel;
@@ -223,6 +224,15 @@ namespace BatteryLink.Tests
                 var texts = TesterMemory.AnsweringMessageBoxes(DialogResult.OK,
                     () => TestEnv.Call(backup, "RestoreWorker_RunWorkerCompleted", worker, new RunWorkerCompletedEventArgs(null, null, false)));
                 Assert.StartsWith("Data transfer successfully completed", texts.Single());
+
+                // A broken archive shows its error, not the earlier success.
+                TestEnv.Start();
+                TestEnv.Field<TextBox>(backup, "textBox2").Text = Path.Combine(TestEnv.Root, "broken.sdb");
+                File.WriteAllBytes(TestEnv.Field<TextBox>(backup, "textBox2").Text, new byte[] { 1, 2, 3, 4 });
+                Exception error = Assert.Throws<TargetInvocationException>(() => TestEnv.Call(backup, "RestoreWorker_DoWork", worker, new DoWorkEventArgs(null))).InnerException;
+                texts = TesterMemory.AnsweringMessageBoxes(DialogResult.OK,
+                    () => TestEnv.Call(backup, "RestoreWorker_RunWorkerCompleted", worker, new RunWorkerCompletedEventArgs(null, error, false)));
+                Assert.Equal(new[] { error.Message }, texts);
             }
             TestEnv.Start();
             foreach (string n in names)
@@ -248,7 +258,14 @@ namespace BatteryLink.Tests
                 worker.CancelAsync();
                 TestEnv.Call(backup, "BackupWorker_DoWork", worker, new DoWorkEventArgs(null));
                 Assert.Equal("Backup was canceled by the user.", TestEnv.Field<string>(backup, "backupResult"));
-                Program.StopScreenMeasure = false;
+
+                // A run that throws, here on a destination folder that is gone, shows its error.
+                TestEnv.Field<TextBox>(backup, "textBox1").Text = Path.Combine(TestEnv.Root, "gone", "backup.sdb");
+                worker = new BackgroundWorker { WorkerReportsProgress = true };
+                Exception error = Assert.Throws<TargetInvocationException>(() => TestEnv.Call(backup, "BackupWorker_DoWork", worker, new DoWorkEventArgs(null))).InnerException;
+                texts = TesterMemory.AnsweringMessageBoxes(DialogResult.OK,
+                    () => TestEnv.Call(backup, "BackupWorker_RunWorkerCompleted", worker, new RunWorkerCompletedEventArgs(null, error, false)));
+                Assert.Equal(new[] { error.Message }, texts);
             }
 
             Environment.SetEnvironmentVariable("BATTERY_TESTER_DIR", "");
