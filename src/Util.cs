@@ -19,11 +19,12 @@ namespace BatteryLink
         }
 
         /// <summary>
-        /// One byte per character, as the device's file names and the archive paths are ASCII.
+        /// UTF-8 bytes: one per character for the device's ASCII file names; a path may hold
+        /// any letter.
         /// </summary>
         public static byte[] StrToByteArray(string str)
         {
-            return Encoding.ASCII.GetBytes(str);
+            return Encoding.UTF8.GetBytes(str);
         }
     }
 }

@@ -304,11 +304,11 @@ namespace BatteryLink.Tests
         /// </summary>
         private static Dictionary<string, byte[]> Merge(string source, string destination, string[] strings, int from, int to)
         {
-            string output = Path.Combine(TestEnv.Root, "merged-" + Guid.NewGuid().ToString("N") + ".sdb");
+            string output = Path.Combine(TestEnv.Root, "merged-ü-" + Guid.NewGuid().ToString("N") + ".sdb");
             using (MergeDB merge = new MergeDB())
             {
                 TestEnv.Field<TextBox>(merge, "textBox11").Text = source;
-                TestEnv.Call(merge, "ExtractSdbFile1", true);
+                Assert.Equal(source.Substring(0, source.Length - 4), TestEnv.Call(merge, "ExtractSdbFile1", true));
                 bool[] units = TestEnv.Field<bool[]>(merge, "bSrcUnit");
                 Assert.Equal(strings, Enumerable.Range(0, 250).Where(i => units[i]).Select(i => "STRING " + (i + 1)).ToArray());
                 TestEnv.Field<ComboBox>(merge, "comboBox1").Items.AddRange(strings);
@@ -330,7 +330,7 @@ namespace BatteryLink.Tests
         private static string[] Backups(int[] sourceUnits, int[] sourceRefs, int[] destinationRefs)
         {
             TesterMemory.Write(sourceUnits, sourceRefs, r => r == 1 ? "shared" : "source");
-            string source = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "source-" + Guid.NewGuid().ToString("N") + ".sdb"));
+            string source = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "source-ü-" + Guid.NewGuid().ToString("N") + ".sdb"));
             TesterMemory.Write(new[] { 1, 2 }, destinationRefs, r => r == 1 ? "shared" : "destination");
             return new[] { source, BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "destination-" + Guid.NewGuid().ToString("N") + ".sdb")) };
         }
@@ -372,6 +372,14 @@ namespace BatteryLink.Tests
             files = Merge(backups[0], backups[1], new[] { "STRING 1", "STRING 2", "STRING 3" }, 0, 2);
             Assert.Equal(new[] { 1, 2, 4 }, Enumerable.Range(3, 3).Select(u => TesterMemory.UnitReference(files["ULIST"], u)).ToArray());
             Assert.Equal(new[] { "REF 1 shared", "REF 2 source", "REF 3 destination", "REF 4 source" }, Enumerable.Range(1, 4).Select(r => TesterMemory.RefText(files["REF"], r)).ToArray());
+
+            // A destination whose last unit is 249 takes one more string, then has no more place.
+            TesterMemory.Write(new[] { 249 }, new[] { 1 }, r => "shared");
+            string full = BackupRestoreTests.MakeBackup(Path.Combine(TestEnv.Root, "full.sdb"));
+            var texts = TesterMemory.AnsweringMessageBoxes(DialogResult.OK, () => files = Merge(backups[0], full, new[] { "STRING 1", "STRING 2", "STRING 3" }, 0, 2));
+            Assert.Equal(new[] { "There is no more place to merge. Please remove some units of the destinated back file." }, texts);
+            Assert.Equal("UNIT 1", TesterMemory.UnitName(files["ULIST"], 250));
+            Assert.Equal(TesterMemory.SlotFile(1, 2), files["PLACE250"]);
         }
     }
 

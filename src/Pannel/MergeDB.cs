@@ -125,9 +125,8 @@ namespace BatteryLink.Pannel
             saveFileDialog1.Title = "Save a Backup File";
             saveFileDialog1.FileName = "SBS-6500_Backup_" + Program.comm.SerialNum + 
                 "_" + string.Format("{0:yyyy-MM-dd}", System.DateTime.Now);
-            saveFileDialog1.ShowDialog();
-
-            textBox15.Text = saveFileDialog1.FileName;
+            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                textBox15.Text = saveFileDialog1.FileName;
         }
 
         /// <summary>
@@ -204,7 +203,9 @@ namespace BatteryLink.Pannel
             mypro.Start();
             mypro.WaitForExit(60000);
 
-            return mypro.ExitCode;
+            int exitCode = mypro.ExitCode;
+            mypro.Dispose();
+            return exitCode;
         }
 
         /// <summary>
@@ -229,7 +230,9 @@ namespace BatteryLink.Pannel
             mypro.Start();
             mypro.WaitForExit(60000);
 
-            return mypro.ExitCode;
+            int exitCode = mypro.ExitCode;
+            mypro.Dispose();
+            return exitCode;
         }
 
         /// <summary>
@@ -277,7 +280,7 @@ namespace BatteryLink.Pannel
                         byte[] data;
                         // The folder name is the archive path minus its last four characters, so
                         // C:\b\x.sdb gives C:\b\x.
-                        int copylen = fileRoot.Length - 4; // delete string ".sdb"
+                        int copylen = Util.StrToByteArray(fileRoot).Length - 4; // delete string ".sdb"
                         data = new byte[copylen];
                         Buffer.BlockCopy(Util.StrToByteArray(fileRoot), 0, data, 0, copylen);
                         path = System.Text.Encoding.UTF8.GetString(data);
@@ -435,7 +438,7 @@ namespace BatteryLink.Pannel
                         Payload = returnArray;
 
                         byte[] data;
-                        int copylen = fileRoot.Length - 4; // delete string ".sdb"
+                        int copylen = Util.StrToByteArray(fileRoot).Length - 4; // delete string ".sdb"
                         data = new byte[copylen];
                         Buffer.BlockCopy(Util.StrToByteArray(fileRoot), 0, data, 0, copylen);
                         path = System.Text.Encoding.UTF8.GetString(data);
@@ -590,10 +593,10 @@ namespace BatteryLink.Pannel
                         Payload = returnArray;
 
                         byte[] data;
-                        // The output folder is the textBox15 path minus its .sdb suffix. An empty
-                        // box makes copylen negative, and the array allocation then throws
-                        // OverflowException.
-                        int copylen1 = textBox15.Text.Length - 4;
+                        // The output folder is the textBox15 path minus its .sdb suffix, cut from
+                        // its UTF-8 bytes. An empty box makes copylen negative, and the array
+                        // allocation then throws OverflowException.
+                        int copylen1 = Util.StrToByteArray(textBox15.Text).Length - 4;
                         data = new byte[copylen1];
                         Buffer.BlockCopy(Util.StrToByteArray(textBox15.Text), 0, data, 0, copylen1);
                         path = System.Text.Encoding.UTF8.GetString(data);
@@ -837,11 +840,13 @@ namespace BatteryLink.Pannel
                                 // Copies source records unitNumBegin..unitNumEnd as one block into
                                 // the destination, starting at record unitDestBeginUnit. With
                                 // begin 2, end 4 and dest 7: num = 1036, num1 = 1548 and num2 =
-                                // 3616, so bytes 1036..2583 go to 3616..5163.
+                                // 3616, so bytes 1036..2583 go to 3616..5163. Records past the
+                                // 250th are dropped; the PLACE loop below then says there is no
+                                // more place.
                                 int num = 4 + 516 * unitNumBegin;
                                 int num1 = (unitNumEnd - unitNumBegin + 1) * 516;
                                 int num2 = 4 + 516 * unitDestBeginUnit; // Begin of destination unit
-                                for (long l = 0; l < num1; l++)
+                                for (long l = 0; l < num1 && num2 + l < bytes1.Length; l++)
                                 {
                                     bytes1[num2 + l] = bytes[num + l];
                                 }
@@ -849,7 +854,7 @@ namespace BatteryLink.Pannel
                                 int count = unitDestBeginUnit;
                                 for (int l = unitNumBegin; l <= unitNumEnd; l++)
                                 {
-                                    if (dSrcDB[l] != 0)
+                                    if (dSrcDB[l] != 0 && count < 250)
                                     {
                                         int new_DB_num = dModifiedDB[dSrcDB[l] - 1] + 1;
 
@@ -880,9 +885,9 @@ namespace BatteryLink.Pannel
                             // PLACE files are renumbered by position: source PLACE(l+1) becomes
                             // destination PLACE(count2+1). With l = 2 and count2 = 7, PLACE003.LZ4
                             // is copied over PLACE008.LZ4. A backup holds files only of units in
-                            // use, so an empty record of the block gets none. A number of 250 or
-                            // more stops the loop with a message, and the files already copied
-                            // stay in place.
+                            // use, so an empty record of the block gets none. A number past 250,
+                            // the last unit, stops the loop with a message, and the files already
+                            // copied stay in place.
                             int count2 = unitDestBeginUnit;
                             for (int l = unitNumBegin; l <= unitNumEnd; l++)
                             {
@@ -890,7 +895,7 @@ namespace BatteryLink.Pannel
                                 int num4 = count2 + 1;
                                 string srcfile = srcCommonPath + "\\PLACE" + string.Format("{0:000}", num3) + ".LZ4";
                                 string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", num4) + ".LZ4";
-                                if (num3 < 250 && num4 < 250)
+                                if (num3 <= 250 && num4 <= 250)
                                 {
                                     // The third argument lets the copy replace a destination unit
                                     // that already has this number.
@@ -1256,7 +1261,7 @@ namespace BatteryLink.Pannel
                                 int num = 4 + 516 * unitNumBegin;
                                 int num1 = (unitNumEnd - unitNumBegin + 1) * 516;
                                 int num2 = 4 + 516 * unitDestBeginUnit; // Begin of destination unit
-                                for (long l = 0; l < num1; l++)
+                                for (long l = 0; l < num1 && num2 + l < bytes1.Length; l++)
                                 {
                                     bytes1[num2 + l] = bytes[num + l];
                                 }
@@ -1264,7 +1269,7 @@ namespace BatteryLink.Pannel
                                 int count = unitDestBeginUnit;
                                 for (int l = unitNumBegin; l <= unitNumEnd; l++)
                                 {
-                                    if (dSrcDB[l] != 0)
+                                    if (dSrcDB[l] != 0 && count < 250)
                                     {
                                         int new_DB_num = dModifiedDB[dSrcDB[l] - 1] + 1;
 
@@ -1299,7 +1304,7 @@ namespace BatteryLink.Pannel
                                 int num4 = count2 + 1;
                                 string srcfile = srcCommonPath + "\\PLACE" + string.Format("{0:000}", num3) + ".LZ4";
                                 string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", num4) + ".LZ4";
-                                if (num3 < 250 && num4 < 250)
+                                if (num3 <= 250 && num4 <= 250)
                                 {
                                     if (bSrcUnit[l]) File.Copy(srcfile, desfile, true);
                                 }
