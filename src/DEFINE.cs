@@ -166,7 +166,7 @@ namespace BatteryLink
         public const int DETERMINE_PASS = 1;
         public const int DETERMINE_WARNING = 2;
         public const int DETERMINE_FAIL = 3;
-        public const int DETERMINE_DUMMY = 3;
+        public const int DETERMINE_DUMMY = 4;
         public const int CURRENT_MODE_CT = 0;
         public const int CURRENT_MODE_AMP = 1;
 
