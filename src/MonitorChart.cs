@@ -670,13 +670,13 @@ namespace BatteryLink
                 impedanceTotal += impedance;
                 tempratureTotal += temprature;
 
-                // The mean divides each running total by the elapsed whole seconds plus one. This
-                // matches the per-reading average when readings arrive once a second starting at 0
-                // s. For example, 12.0, 12.2 and 12.4 V at 0, 1 and 2 s give 36.6 / 3 = 12.2 V.
-                voltMean = voltTotal/ (graphLengthSecond +1);
-                currentMean = currentTotal / (graphLengthSecond + 1); 
-                impedanceMean = impedanceTotal / (graphLengthSecond + 1); 
-                tempratureMean = tempratureTotal / (graphLengthSecond + 1);
+                // The mean divides each running total by the number of plotted readings, so a
+                // pause in the readings (a transfer stops them) does not lower it. For example,
+                // 12.0, 12.2 and 12.4 V give 36.6 / 3 = 12.2 V.
+                voltMean = voltTotal/ chart1.Series["Volt"].Points.Count;
+                currentMean = currentTotal / chart1.Series["Volt"].Points.Count; 
+                impedanceMean = impedanceTotal / chart1.Series["Volt"].Points.Count; 
+                tempratureMean = tempratureTotal / chart1.Series["Volt"].Points.Count;
 
                 //리스트 앞쪽에서 지우는 것이 배열의 인덱스를 수정해야 하기 때문에 시간소요 문제가 발생할 수 있으나
                 //삽입의 경우에도 뒤로 미는 경우에는 큰 차이가 없다고 판단되어 이걸 선택함

@@ -140,7 +140,7 @@ namespace BatteryLink.Tests
                 var texts = TesterMemory.AnsweringMessageBoxes(DialogResult.OK, () =>
                 {
                     save.RunWorkerAsync();
-                    monitor.AddPoint(Reading(start.AddSeconds(26), 120));
+                    monitor.AddPoint(Reading(start.AddSeconds(40), 120));
                     TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
                     Assert.Equal(26, chart.Series["Volt"].Points.Count);
                     Assert.True(TestEnv.WaitFor(() => !save.IsBusy));
@@ -148,6 +148,8 @@ namespace BatteryLink.Tests
                 Assert.Single(texts);
                 TestEnv.Call(monitor, "pointAddTimer_Tick", null, EventArgs.Empty);
                 Assert.Equal(27, chart.Series["Volt"].Points.Count);
+                // After a pause the mean is still that of the readings: (13 x 12.0 + 13 x 12.1 + 12.0) / 27.
+                Assert.Equal(12.0481, chart.ChartAreas["Volt"].AxisY.StripLines[0].IntervalOffset, 3);
             }
         }
     }
