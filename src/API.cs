@@ -33,25 +33,19 @@ namespace BatteryLink
         /// </summary>
         public static IntPtr GetDC(IntPtr hWnd)
         {
-            try
-            {
-                return NativeGetDC(hWnd);
-            }
-            catch (DllNotFoundException)
-            {
-                return IntPtr.Zero;
-            }
-            catch (EntryPointNotFoundException)
-            {
-                return IntPtr.Zero;
-            }
+            return ZeroWhereMissing(() => NativeGetDC(hWnd));
         }
 
         public static IntPtr CreateCompatibleDC(IntPtr hDC)
         {
+            return ZeroWhereMissing(() => NativeCreateCompatibleDC(hDC));
+        }
+
+        private static IntPtr ZeroWhereMissing(Func<IntPtr> call)
+        {
             try
             {
-                return NativeCreateCompatibleDC(hDC);
+                return call();
             }
             catch (DllNotFoundException)
             {
