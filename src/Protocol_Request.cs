@@ -8,15 +8,15 @@ namespace BatteryLink
     {
         public ProtocolRequestUnit()
         {
-            Command = 50;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_SEND_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
 
         public ProtocolRequestUnit(short num)
         {
-            Command = 50;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_SEND_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             // BitConverter follows machine byte order, which is low byte first on Windows, so 300
             // is sent as 0x2C 0x01.
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
@@ -40,8 +40,8 @@ namespace BatteryLink
     {
         public ProtocolUnitEdit(DataSet.UnitRow row)
         {
-            Command = 51;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_RECV_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             // Fixed size: 2 bytes of Id plus up to 516 bytes of raw row data. A MemoryStream over
             // an array cannot grow, so longer data throws NotSupportedException.
             Payload = new byte[518];
@@ -62,8 +62,8 @@ namespace BatteryLink
         private static readonly Queue<short> reqlist = new Queue<short>();
         public ProtocolSendSlotFile(short num)
         {
-            Command = 72;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_SEND_SLOT_FILE;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
             TimeOut = 10000;
             // Negative numbers are sent but never queued, so they get no matching GetReqNum entry.
@@ -79,7 +79,7 @@ namespace BatteryLink
         {
             // Only replies coming back from the gateway are decoded. A failed PostReceive leaves
             // the database and the file untouched.
-            if (this.PostReceive() && this.Direction == false)
+            if (this.PostReceive() && this.Direction == DEFINE.DEVICE_TO_PC)
             {
                 // Sets the UI culture on this thread so the ResourceManager lookups below return
                 // the matching language.
@@ -105,7 +105,7 @@ namespace BatteryLink
 
                 List<DataSet.RecordRow> records = new List<DataSet.RecordRow>();
 
-                for (int i = 0; i < (int)Program.numofCell; i++)
+                for (int i = 0; i < Program.numofCell; i++)
                 {
                     for (int j = 0; j < 100; j++)
                     {
@@ -118,16 +118,16 @@ namespace BatteryLink
                             break;
 
                         br.BaseStream.Seek(stateOffset, SeekOrigin.Begin);
-                        byte sloState = br.ReadByte();
+                        byte slotState = br.ReadByte();
 
                         // State 0 marks an empty slot. Any other state is passed on minus one, so
                         // state 1 becomes 0.
-                        if (sloState != 0x00)
+                        if (slotState != 0x00)
                         {
                             DataSet.RecordRow row = Program.recordDataTable.NewRecordRow();
                             // The reader is positioned just after the state byte when the row
                             // parses its data. Indexes passed in are 1-based.
-                            row.GetDataFromRaw(br, unitNum, i + 1, j + 1, sloState - 1);
+                            row.GetDataFromRaw(br, unitNum, i + 1, j + 1, slotState - 1);
                             records.Add(row);
                         }
                     }
@@ -170,15 +170,15 @@ namespace BatteryLink
     {
         public ProtocolDelRef()
         {
-            Command = 43;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_DEL_REF;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
             TimeOut = 5000;
         }
         public ProtocolDelRef(short num)
         {
-            Command = 43;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_DEL_REF;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
             this.PrepareSend();
         }
@@ -187,14 +187,14 @@ namespace BatteryLink
     {
         public ProtocolDelUnit()
         {
-            Command = 53;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_DEL_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
         public ProtocolDelUnit(short num)
         {
-            Command = 53;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_DEL_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
             this.PrepareSend();
             Console.WriteLine(Util.GetHexString(this.RawMessage, 0, this.RawMessage.Length));
@@ -204,14 +204,14 @@ namespace BatteryLink
     {
         public ProtocolClearUnit()
         {
-            Command = 54;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_CLEAR_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
         public ProtocolClearUnit(short num)
         {
-            Command = 54;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_CLEAR_UNIT;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
             this.PrepareSend();
             Console.WriteLine(Util.GetHexString(this.RawMessage, 0, this.RawMessage.Length));
@@ -221,8 +221,8 @@ namespace BatteryLink
     {
         public ProtocolDelSlot()
         {
-            Command = 73;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_DEL_SLOT;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
 
@@ -230,11 +230,11 @@ namespace BatteryLink
         /// Unit, cell and slot are packed as three two-byte values in that order, six bytes in
         /// total.
         /// </summary>
-        public ProtocolDelSlot(short uintNum, short cellNum, short slotNum)
+        public ProtocolDelSlot(short unitNum, short cellNum, short slotNum)
         {
-            Command = 73;
-            Direction = true;
-            Payload = new byte[] { BitConverter.GetBytes(uintNum)[0], BitConverter.GetBytes(uintNum)[1],
+            Command = DEFINE.PROTOCOL_CMD_DEL_SLOT;
+            Direction = DEFINE.PC_TO_DEVICE;
+            Payload = new byte[] { BitConverter.GetBytes(unitNum)[0], BitConverter.GetBytes(unitNum)[1],
                                    BitConverter.GetBytes(cellNum)[0], BitConverter.GetBytes(cellNum)[1],
                                    BitConverter.GetBytes(slotNum)[0], BitConverter.GetBytes(slotNum)[1],
             };
@@ -246,14 +246,14 @@ namespace BatteryLink
     {
         public ProtocolSendFile()
         {
-            Command = 90;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_RECV_FILE;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
         public ProtocolSendFile(string fileName, MemoryStream ims)
         {
-            Command = 90;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_RECV_FILE;
+            Direction = DEFINE.PC_TO_DEVICE;
             // No PrepareSend here, unlike the other request constructors.
             Payload = null;
 
@@ -279,14 +279,14 @@ namespace BatteryLink
         public ProtocolReciveFile()
         {
             Command = 91;
-            Direction = true;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
 
         public ProtocolReciveFile(string fileName, string path)
         {
             Command = 91;
-            Direction = true;
+            Direction = DEFINE.PC_TO_DEVICE;
             byte[] fileNameTmp = Util.StrToByteArray(fileName); // 20byte
             byte[] pathTmp = Util.StrToByteArray(path); // 20 byte
             // The name goes in bytes 0 to 19 and the path in bytes 20 to 39. Either one longer
@@ -300,7 +300,7 @@ namespace BatteryLink
         }
         public void Decoding()
         {
-            if (PostReceive() && Direction == false)
+            if (PostReceive() && Direction == DEFINE.DEVICE_TO_PC)
             { 
                     byte[] txData = new byte[2048];
 
@@ -333,7 +333,7 @@ namespace BatteryLink
         public ProtocolRequestSlot(ushort unitnum)
         {
             Command = 18;
-            Direction = true;
+            Direction = DEFINE.PC_TO_DEVICE;
             byte[] raw = new byte[2];
 
             BinaryWriter br = new BinaryWriter(new MemoryStream(raw));
@@ -360,15 +360,15 @@ namespace BatteryLink
     {
         public ProtocolSendLogListFile()
         {
-            Command = 80;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_LIST;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
             TimeOut = 10000;
         }
        
         public void Decoding()
         {
-            if (this.PostReceive() && this.Direction == false)
+            if (this.PostReceive() && this.Direction == DEFINE.DEVICE_TO_PC)
             {
                 LoggerPannel.ReadLoggerSlotUsage(this.Payload);
             }
@@ -384,15 +384,15 @@ namespace BatteryLink
         private static readonly Queue<short> reqlist = new Queue<short>();
         public ProtocolSendLogHeaderFile()
         {
-            Command = 83;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_HEADER;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
         
         public ProtocolSendLogHeaderFile(short num)
         {
-            Command = 83;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_HEADER;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
             this.PrepareSend();
             ProtocolSendLogHeaderFile.reqlist.Enqueue(num);
@@ -419,14 +419,14 @@ namespace BatteryLink
         private static readonly Queue<short> reqlist = new Queue<short>();
         public ProtocolSendLogDataFile()
         {
-            Command = 81;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_DATA;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
         public ProtocolSendLogDataFile(short num)
         {
-            Command = 81;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_DATA;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = new byte[] { BitConverter.GetBytes(num)[0], BitConverter.GetBytes(num)[1] };
             this.PrepareSend();
             ProtocolSendLogDataFile.reqlist.Enqueue(num);
@@ -452,15 +452,15 @@ namespace BatteryLink
     {
         public ProtocolDelLogData()
         {
-            Command = 82;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_DELETE;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
-        public ProtocolDelLogData(short solt)
+        public ProtocolDelLogData(short slot)
         {
-            Command = 82;
-            Direction = true;
-            Payload = new byte[] { BitConverter.GetBytes(solt)[0], BitConverter.GetBytes(solt)[1] };
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_DELETE;
+            Direction = DEFINE.PC_TO_DEVICE;
+            Payload = new byte[] { BitConverter.GetBytes(slot)[0], BitConverter.GetBytes(slot)[1] };
             this.PrepareSend();
             Console.WriteLine(Util.GetHexString(this.RawMessage, 0, this.RawMessage.Length));
         }
@@ -469,8 +469,8 @@ namespace BatteryLink
     {
         public ProtocolClearLogData()
         {
-            Command = 84;
-            Direction = true;
+            Command = DEFINE.PROTOCOL_CMD_LOGGER_CLEAR;
+            Direction = DEFINE.PC_TO_DEVICE;
             Payload = null;
         }
 
