@@ -37,8 +37,8 @@ namespace BatteryLink
             label1.Text = "DALTETEC-6500 Device";
             label6.Text = "DALTETEC-6500 Device";
 
-            pictureBox4.Image = (Image)(Icon.ToBitmap());
-            pictureBox5.Image = (Image)(Icon.ToBitmap());
+            pictureBox4.Image = Icon.ToBitmap();
+            pictureBox5.Image = Icon.ToBitmap();
         }
 
         private void label3_Click(object sender, EventArgs e)

@@ -53,10 +53,10 @@ namespace BatteryLink
             {
                 return "-";
             }
-            int days = (int)(i / (60 * 60 * 24));
-            int hours = (int)((i % (60 * 60 * 24)) / (60 * 60));
-            int mins = (int)((i % (60 * 60)) / (60));
-            int secs = (int)(i % (60));
+            int days = i / (60 * 60 * 24);
+            int hours = (i % (60 * 60 * 24)) / (60 * 60);
+            int mins = (i % (60 * 60)) / 60;
+            int secs = i % 60;
             
             string retVal;
             if( maxSeconds > 60*60*24)

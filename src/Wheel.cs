@@ -89,12 +89,12 @@ namespace BatteryLink
 			Brush brush = new SolidBrush(Color.LightSlateGray);
 			penShadow.Dispose();
 			penShadow = new Pen(Color.FromArgb(200, 30, 30, 30), 1);
-			PointF center = new PointF((float) (this.Width / 2), (float) (this.Height / 2));
+			PointF center = new PointF(this.Width / 2, this.Height / 2);
 			for (int i = 0; i < NumOfSpoke; i++)
 			{
 				// Spokes sit every 360 / 12 = 30 degrees on radius (57 - 25) / 2 + 25 = 41.
-				e.Graphics.DrawEllipse(penShadow, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * (int) i).X - 5 - 1, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * (int) i).Y - 5 - 1, 12, 12);
-				e.Graphics.FillEllipse(brush, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * (int) i).X - 5, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * (int) i).Y - 5, 10, 10);
+				e.Graphics.DrawEllipse(penShadow, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * i).X - 5 - 1, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * i).Y - 5 - 1, 12, 12);
+				e.Graphics.FillEllipse(brush, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * i).X - 5, GetCoordinate(center, ((OuterCircleRadius - InnerCircleRadius) / 2) + InnerCircleRadius, (360 / NumOfSpoke) * i).Y - 5, 10, 10);
 			}
 
 			brush.Dispose();

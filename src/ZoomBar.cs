@@ -107,8 +107,8 @@ namespace BatteryLink
             }
             else
             {
-                innerRectangle.X = innerRectangleMax.Left + Convert.ToInt32(((double)(viewStartValue - startValue) / (double)totalLength) * innerRectangleMax.Width);
-                innerRectangle.Width = innerRectangleMax.Left + Convert.ToInt32(((double)(viewEndValue - startValue) / (double)totalLength) * innerRectangleMax.Width) - innerRectangle.X;
+                innerRectangle.X = innerRectangleMax.Left + Convert.ToInt32(((double)(viewStartValue - startValue) / totalLength) * innerRectangleMax.Width);
+                innerRectangle.Width = innerRectangleMax.Left + Convert.ToInt32(((double)(viewEndValue - startValue) / totalLength) * innerRectangleMax.Width) - innerRectangle.X;
             }
             e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             innerRectangle.Height = innerRectangleMax.Height;

@@ -58,14 +58,14 @@ namespace BatteryLink
                     long mask = 0;
 
                     // Builds a mask of the field's low bits; a length of 3 gives 0b111 = 7.
-                    for (int i = 0; i < (long)(ulong)fieldLength; i++)
+                    for (int i = 0; i < fieldLength; i++)
                     {
-                        mask |= (long)(1 << i);
+                        mask |= 1 << i;
                     }
 
                     // Masking cuts the value to its declared length so it cannot spill into the
                     // next field. With lengths 3 then 2, the second field lands in bits 3 and 4.
-                    result |= (long)(((uint)field.GetValue(t) & mask) << shift);
+                    result |= ((uint)field.GetValue(t) & mask) << shift;
 
                     // The next field starts right after this one.
                     shift += (int)fieldLength;

@@ -317,7 +317,7 @@ namespace BatteryLink.Pannel
                             {
                                 int size = (int)fs.Length;
                                 byte[] bytes = new byte[size];
-                                int numBytesToRead = (int)size;
+                                int numBytesToRead = size;
                                 int numBytesRead = 0;
                                 while (numBytesToRead > 0)
                                 {
@@ -390,7 +390,7 @@ namespace BatteryLink.Pannel
             }
             finally
             {
-                if (zip1 != null) ((IDisposable)zip1).Dispose();
+                if (zip1 != null) zip1.Dispose();
             }
 
             return path;
@@ -473,7 +473,7 @@ namespace BatteryLink.Pannel
                             {
                                 int size = (int)fs.Length;
                                 byte[] bytes = new byte[size];
-                                int numBytesToRead = (int)size;
+                                int numBytesToRead = size;
                                 int numBytesRead = 0;
                                 while (numBytesToRead > 0)
                                 {
@@ -529,7 +529,7 @@ namespace BatteryLink.Pannel
             }
             finally
             {
-                if (zip1 != null) ((IDisposable)zip1).Dispose();
+                if (zip1 != null) zip1.Dispose();
             }
         }
 
@@ -629,7 +629,7 @@ namespace BatteryLink.Pannel
                             {
                                 size = (int)fs.Length;
                                 bytes = new byte[size];
-                                int numBytesToRead = (int)size;
+                                int numBytesToRead = size;
                                 int numBytesRead = 0;
                                 while (numBytesToRead > 0)
                                 {
@@ -671,7 +671,7 @@ namespace BatteryLink.Pannel
                             {
                                 size = (int)fs1.Length;
                                 bytes1 = new byte[size];
-                                int numBytesToRead1 = (int)size;
+                                int numBytesToRead1 = size;
                                 int numBytesRead1 = 0;
                                 while (numBytesToRead1 > 0)
                                 {
@@ -805,7 +805,7 @@ namespace BatteryLink.Pannel
                             {
                                 int size = (int)fs.Length;
                                 bytes = new byte[size];
-                                int numBytesToRead = (int)size;
+                                int numBytesToRead = size;
                                 int numBytesRead = 0;
                                 while (numBytesToRead > 0)
                                 {
@@ -828,7 +828,7 @@ namespace BatteryLink.Pannel
                             {
                                 int size1 = (int)fs1.Length;
                                 bytes1 = new byte[size1];
-                                int numBytesToRead1 = (int)size1;
+                                int numBytesToRead1 = size1;
                                 int numBytesRead1 = 0;
                                 while (numBytesToRead1 > 0)
                                 {
@@ -959,7 +959,7 @@ namespace BatteryLink.Pannel
             }
             finally
             {
-                if (zip1 != null) ((IDisposable)zip1).Dispose();
+                if (zip1 != null) zip1.Dispose();
             }
 
             textBox13.Text = string.Format("Done!!");
@@ -1077,7 +1077,7 @@ namespace BatteryLink.Pannel
                             {
                                 size = (int)fs.Length;
                                 bytes = new byte[size];
-                                int numBytesToRead = (int)size;
+                                int numBytesToRead = size;
                                 int numBytesRead = 0;
                                 while (numBytesToRead > 0)
                                 {
@@ -1117,7 +1117,7 @@ namespace BatteryLink.Pannel
                             {
                                 size = (int)fs1.Length;
                                 bytes1 = new byte[size];
-                                int numBytesToRead1 = (int)size;
+                                int numBytesToRead1 = size;
                                 int numBytesRead1 = 0;
                                 while (numBytesToRead1 > 0)
                                 {
@@ -1226,7 +1226,7 @@ namespace BatteryLink.Pannel
                             {
                                 int size = (int)fs.Length;
                                 bytes = new byte[size];
-                                int numBytesToRead = (int)size;
+                                int numBytesToRead = size;
                                 int numBytesRead = 0;
                                 while (numBytesToRead > 0)
                                 {
@@ -1249,7 +1249,7 @@ namespace BatteryLink.Pannel
                             {
                                 int size1 = (int)fs1.Length;
                                 bytes1 = new byte[size1];
-                                int numBytesToRead1 = (int)size1;
+                                int numBytesToRead1 = size1;
                                 int numBytesRead1 = 0;
                                 while (numBytesToRead1 > 0)
                                 {
@@ -1360,7 +1360,7 @@ namespace BatteryLink.Pannel
             }
             finally
             {
-                if (zip1 != null) ((IDisposable)zip1).Dispose();
+                if (zip1 != null) zip1.Dispose();
             }
 
             // Runs only if every step above succeeded; any early return leaves the source folder
@@ -1396,12 +1396,12 @@ namespace BatteryLink.Pannel
                 row.Maker = "test " + string.Format("{0}", j + 1);
                 row.Model = "-";
                 row.Type = "-";
-                row.SetCapacity(BitConverter.GetBytes(Convert.ToInt32(0)));
-                row.SetVolt(BitConverter.GetBytes(Convert.ToInt32(0)));
-                row.SetImpedance(BitConverter.GetBytes(Convert.ToInt32(0)));
-                row.SetUpper2(BitConverter.GetBytes(Convert.ToInt32(0)));
-                row.SetUpper1(BitConverter.GetBytes(Convert.ToInt32(0)));
-                row.SetLower(BitConverter.GetBytes(Convert.ToInt32(0)));
+                row.SetCapacity(BitConverter.GetBytes(0));
+                row.SetVolt(BitConverter.GetBytes(0));
+                row.SetImpedance(BitConverter.GetBytes(0));
+                row.SetUpper2(BitConverter.GetBytes(0));
+                row.SetUpper1(BitConverter.GetBytes(0));
+                row.SetLower(BitConverter.GetBytes(0));
                 row.SetNoImpe(true);
                 row.SetCells(1);
 
