@@ -287,7 +287,7 @@ namespace BatteryLink
             resources.ApplyResources(this.buttonRestOpen, "buttonRestOpen");
             this.buttonRestOpen.Name = "buttonRestOpen";
             this.buttonRestOpen.UseVisualStyleBackColor = true;
-            this.buttonRestOpen.Click += new System.EventHandler(this.buttonRestoreBrowse_Click_Click);
+            this.buttonRestOpen.Click += new System.EventHandler(this.buttonRestoreBrowse_Click);
             // 
             // textBox2
             // 

@@ -17,11 +17,11 @@ namespace BatteryLink
         /// <summary>
         /// Written by the worker thread and read in RunWorkerCompleted after DoWork has returned.
         /// </summary>
-        private bool backupSucess;
+        private bool backupSuccess;
         private MessageBoxIcon backupMsgIcon;
         private string backupResult;
 
-        private bool restoreSucess;
+        private bool restoreSuccess;
         private MessageBoxIcon restoreMsgIcon;
         private string restoreResult;
 
@@ -146,7 +146,7 @@ namespace BatteryLink
         {
             // Defaults to failure with an error icon, so every early return reports failure. Only
             // the final lines set success.
-            backupSucess = false;
+            backupSuccess = false;
             backupMsgIcon = MessageBoxIcon.Error;
             // Pauses the screen measurement for the whole run. RunWorkerCompleted clears it on
             // every exit path.
@@ -341,7 +341,7 @@ namespace BatteryLink
 
             (sender as BackgroundWorker).ReportProgress(100, null);
 
-            backupSucess = true;
+            backupSuccess = true;
             backupMsgIcon = MessageBoxIcon.Information;
             backupResult = "Backup successfully completed.";
 
@@ -413,8 +413,8 @@ namespace BatteryLink
                 buttonBackup.Text = "Backup";
 
                 // Both cancel and failure show "Canceled", because only a completed run sets
-                // backupSucess.
-                if (backupSucess == false)
+                // backupSuccess.
+                if (backupSuccess == false)
                 {
                     label3.Text = "Canceled";
                 }
@@ -432,7 +432,7 @@ namespace BatteryLink
 
         private void RestoreWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            restoreSucess = false;
+            restoreSuccess = false;
             restoreMsgIcon = MessageBoxIcon.Error;
             int bytesWritten;
             byte[] dummy = new byte[256];
@@ -476,12 +476,12 @@ namespace BatteryLink
             {
                 // RESTORE.PRE must go out before any archive entry and RESTORE.POS after the last
                 // one. Keep that order. The 256-byte buffer only gives each marker a payload.
-                ProtocolSendFile CmdSendShowStatus = new ProtocolSendFile("RESTORE.PRE", ms);
-                CmdSendShowStatus.PrepareSend();
+                ProtocolSendFile CmdSendFile = new ProtocolSendFile("RESTORE.PRE", ms);
+                CmdSendFile.PrepareSend();
                 // This writes straight to the USB writer and bypasses the command queue. Step 1
                 // empties that queue first so queued commands cannot interleave with these frames.
                 // The write timeout is 1,000,000 ms.
-                if (Program.comm.Writer.Write(CmdSendShowStatus.RawMessage, 1000000, out bytesWritten) != LibUsbDotNet.Main.ErrorCode.None)
+                if (Program.comm.Writer.Write(CmdSendFile.RawMessage, 1000000, out bytesWritten) != LibUsbDotNet.Main.ErrorCode.None)
                 {
                     restoreResult = "Data transfer failed.";
                     return;
@@ -499,7 +499,7 @@ namespace BatteryLink
             {
 
                 int idx = 0;
-                foreach (ZipEntry e1 in zip)
+                foreach (ZipEntry entry in zip)
                 {
                     idx++;
                     Stopwatch sw = new Stopwatch();
@@ -508,19 +508,19 @@ namespace BatteryLink
 
                     using (MemoryStream ms = new MemoryStream())
                     {
-                        e1.Extract(ms);
+                        entry.Extract(ms);
                         Console.WriteLine(ms.Length);
                         // Each entry is sent under its archive name, such as REF.LZ4. The entry is
                         // extracted whole into memory first.
-                        ProtocolSendFile CmdSendShowStatus = new ProtocolSendFile(e1.FileName, ms);
-                        CmdSendShowStatus.PrepareSend();
-                        if (Program.comm.Writer.Write(CmdSendShowStatus.RawMessage, 1000000, out bytesWritten) != LibUsbDotNet.Main.ErrorCode.None)
+                        ProtocolSendFile CmdSendFile = new ProtocolSendFile(entry.FileName, ms);
+                        CmdSendFile.PrepareSend();
+                        if (Program.comm.Writer.Write(CmdSendFile.RawMessage, 1000000, out bytesWritten) != LibUsbDotNet.Main.ErrorCode.None)
                         {
                             restoreResult = "Data transfer failed.";
                             return;
                         }
                         sw.Stop();
-                        Console.WriteLine(e1.FileName + " ==> " + sw.ElapsedMilliseconds.ToString() + "ms");
+                        Console.WriteLine(entry.FileName + " ==> " + sw.ElapsedMilliseconds.ToString() + "ms");
                     }
                     (sender as BackgroundWorker).ReportProgress(5 + 90 * idx / zip.Count, null);
                     this.Invoke(new System.Windows.Forms.MethodInvoker(() =>
@@ -541,9 +541,9 @@ namespace BatteryLink
 
             using (MemoryStream ms = new MemoryStream(dummy))
             {
-                ProtocolSendFile CmdSendShowStatus = new ProtocolSendFile("RESTORE.POS", ms);
-                CmdSendShowStatus.PrepareSend();
-                if (Program.comm.Writer.Write(CmdSendShowStatus.RawMessage, 1000000, out bytesWritten) != LibUsbDotNet.Main.ErrorCode.None)
+                ProtocolSendFile CmdSendFile = new ProtocolSendFile("RESTORE.POS", ms);
+                CmdSendFile.PrepareSend();
+                if (Program.comm.Writer.Write(CmdSendFile.RawMessage, 1000000, out bytesWritten) != LibUsbDotNet.Main.ErrorCode.None)
                 {
                     restoreResult = "Data transfer failed.";
                     return;
@@ -561,7 +561,7 @@ namespace BatteryLink
 
             }));
 
-            restoreSucess = true;
+            restoreSuccess = true;
             restoreMsgIcon = MessageBoxIcon.Information;
             restoreResult = "Data transfer successfully completed and ready for restoration.\r\nDevice is restarted, will start restoration.";
 
@@ -604,7 +604,7 @@ namespace BatteryLink
                 groupBoxRestDest.Enabled = true;
                 buttonRest.Text = "Restore";
 
-                if (restoreSucess == false)
+                if (restoreSuccess == false)
                 {
                     // Only a failed or canceled restore resets the bar, so a finished one stays at
                     // 100.
@@ -622,7 +622,7 @@ namespace BatteryLink
 
         }
 
-        private void buttonRestoreBrowse_Click_Click(object sender, EventArgs e)
+        private void buttonRestoreBrowse_Click(object sender, EventArgs e)
         {
             this.openFileDialog1.Filter = "ZENVOVAN 900 Backup File|*.sdb";
             this.openFileDialog1.Title = "Select a Backup File";

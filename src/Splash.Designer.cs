@@ -30,7 +30,7 @@ namespace BatteryLink
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Splash";
             this.TopMost = true;
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.Splash_Load);
             this.ResumeLayout(false);
         }
     }

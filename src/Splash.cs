@@ -82,7 +82,7 @@ namespace BatteryLink
             Close();
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void Splash_Load(object sender, EventArgs e)
         {
 
             this.UpdateFormDisplay(this.BackgroundImage);

@@ -111,15 +111,15 @@ namespace BatteryLink
 		/// Angle is in degrees; with screen Y pointing down it runs clockwise from the right, e.g.
 		/// centre (60, 60), radius 41, angle 270 gives (60, 19).
 		/// </summary>
-		public static PointF GetCoordinate(PointF _objCircleCenter, int _intRadius, double _dblAngle)
+		public static PointF GetCoordinate(PointF center, int radius, double angle)
 		{
 			// convert degrees to rads
-			double _dblDegrees = (Math.PI * _dblAngle) / 180.0;
+			double radians = (Math.PI * angle) / 180.0;
 
 			// Convert the origin from top-left to the center of the circle, taking the radius into account
-			PointF _objResultPoint = new PointF(_objCircleCenter.X + (_intRadius * (float) Math.Cos(_dblDegrees)), _objCircleCenter.Y + (_intRadius * (float) Math.Sin(_dblDegrees)));
+			PointF resultPoint = new PointF(center.X + (radius * (float) Math.Cos(radians)), center.Y + (radius * (float) Math.Sin(radians)));
 
-			return _objResultPoint;
+			return resultPoint;
 		}
 
 		/// <summary>

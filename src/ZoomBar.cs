@@ -12,7 +12,7 @@ namespace BatteryLink
     public class ZoomBar : System.Windows.Forms.Control
     {
         private readonly Color outerEdgeColor;
-        private Rectangle outerRectangle, innerRectangle, innerRectangleMax, startCilckRectangle, middleCilckRectangle, endCilckRectangle;
+        private Rectangle outerRectangle, innerRectangle, innerRectangleMax, startClickRectangle, middleClickRectangle, endClickRectangle;
         private Color innerBoxColor;
         private long startValue, endValue = 100, totalLength;
         private int knobWidth = 10, textWidth = 50, mouseDownMode;
@@ -132,9 +132,9 @@ namespace BatteryLink
             e.Graphics.DrawLine(edgePen, innerRectangle.X + innerRectangle.Width - 5, top, innerRectangle.X + innerRectangle.Width - 5, bottom);
             // Hit areas are rebuilt on each paint, so mouse handling always uses the geometry from
             // the last paint. Before the first paint they are empty rectangles.
-            startCilckRectangle = new Rectangle(innerRectangle.X, 0, knobWidth, this.Height);
-            middleCilckRectangle = new Rectangle(innerRectangle.X + knobWidth, 0, innerRectangle.Width - knobWidth * 2, this.Height);
-            endCilckRectangle = new Rectangle(innerRectangle.X + innerRectangle.Width - knobWidth, 0, knobWidth, this.Height);
+            startClickRectangle = new Rectangle(innerRectangle.X, 0, knobWidth, this.Height);
+            middleClickRectangle = new Rectangle(innerRectangle.X + knobWidth, 0, innerRectangle.Width - knobWidth * 2, this.Height);
+            endClickRectangle = new Rectangle(innerRectangle.X + innerRectangle.Width - knobWidth, 0, knobWidth, this.Height);
 
             Font sFont = new Font("Arial", 10);
             SolidBrush sBrush = new SolidBrush(Color.Black);
@@ -169,17 +169,17 @@ namespace BatteryLink
                 mouseDownPoint.Y = e.Y;
                 // The start knob is tested first, so a point on the shared edge picks the start
                 // knob over the middle.
-                if (IsInside(mouseDownPoint, this.startCilckRectangle))
+                if (IsInside(mouseDownPoint, this.startClickRectangle))
                 {
                     mouseDownMode = 1;
                 }
                 else
-                    if (IsInside(mouseDownPoint, this.middleCilckRectangle))
+                    if (IsInside(mouseDownPoint, this.middleClickRectangle))
                     {
                         mouseDownMode = 2;
                     }
                     else
-                        if (IsInside(mouseDownPoint, this.endCilckRectangle))
+                        if (IsInside(mouseDownPoint, this.endClickRectangle))
                         {
                             mouseDownMode = 3;
                         }
@@ -215,17 +215,17 @@ namespace BatteryLink
             if (e.Button == MouseButtons.None)
             {
                 System.Drawing.Point p = new Point(e.X, e.Y);
-                if (IsInside(p, this.startCilckRectangle))
+                if (IsInside(p, this.startClickRectangle))
                 {
                     this.Cursor = Cursors.SizeWE;
                 }
                 else
-                    if (IsInside(p, this.middleCilckRectangle))
+                    if (IsInside(p, this.middleClickRectangle))
                     {
                         this.Cursor = Cursors.Hand;
                     }
                     else
-                        if (IsInside(p, this.endCilckRectangle))
+                        if (IsInside(p, this.endClickRectangle))
                         {
                             this.Cursor = Cursors.SizeWE;
                         }
