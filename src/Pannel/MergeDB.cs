@@ -193,18 +193,18 @@ namespace BatteryLink.Pannel
             }
 
             string path = (string)AppDomain.CurrentDomain.GetData("DataDirectory");
-            string iName = path + "\\LZ4.exe";
+            string exeFileName = path + "\\LZ4.exe";
 
-            Process mypro = new Process();
-            mypro.StartInfo.FileName = iName;
-            mypro.StartInfo.Arguments = "-c0 \"" + input + "\" \"" + output + "\"";
-            mypro.StartInfo.ErrorDialog = true;
-            mypro.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            mypro.Start();
-            mypro.WaitForExit(60000);
+            Process consoleProcess = new Process();
+            consoleProcess.StartInfo.FileName = exeFileName;
+            consoleProcess.StartInfo.Arguments = "-c0 \"" + input + "\" \"" + output + "\"";
+            consoleProcess.StartInfo.ErrorDialog = true;
+            consoleProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            consoleProcess.Start();
+            consoleProcess.WaitForExit(60000);
 
-            int exitCode = mypro.ExitCode;
-            mypro.Dispose();
+            int exitCode = consoleProcess.ExitCode;
+            consoleProcess.Dispose();
             return exitCode;
         }
 
@@ -220,18 +220,18 @@ namespace BatteryLink.Pannel
             }
 
             string path = (string)AppDomain.CurrentDomain.GetData("DataDirectory");
-            string iName = path + "\\LZ4.exe";
+            string exeFileName = path + "\\LZ4.exe";
 
-            Process mypro = new Process();
-            mypro.StartInfo.FileName = iName;
-            mypro.StartInfo.Arguments = "-d \"" + input + "\" \"" + output + "\"";
-            mypro.StartInfo.ErrorDialog = true;
-            mypro.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            mypro.Start();
-            mypro.WaitForExit(60000);
+            Process consoleProcess = new Process();
+            consoleProcess.StartInfo.FileName = exeFileName;
+            consoleProcess.StartInfo.Arguments = "-d \"" + input + "\" \"" + output + "\"";
+            consoleProcess.StartInfo.ErrorDialog = true;
+            consoleProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            consoleProcess.Start();
+            consoleProcess.WaitForExit(60000);
 
-            int exitCode = mypro.ExitCode;
-            mypro.Dispose();
+            int exitCode = consoleProcess.ExitCode;
+            consoleProcess.Dispose();
             return exitCode;
         }
 
@@ -270,12 +270,7 @@ namespace BatteryLink.Pannel
                     using (MemoryStream memStr = new MemoryStream())
                     {
                         item.Extract(memStr);
-                        byte[] returnArray = new byte[memStr.Length];
-                        BinaryWriter writer =
-                            new BinaryWriter(new MemoryStream(returnArray));
-                        writer.Write(memStr.ToArray());
-                        Payload = new byte[memStr.Length];
-                        Payload = returnArray;
+                        Payload = memStr.ToArray();
 
                         byte[] data;
                         // The folder name is the archive path minus its last four characters, so
@@ -365,7 +360,6 @@ namespace BatteryLink.Pannel
                         }
                         else if (!unitcheck)
                         {
-                            string val = item.FileName;
                             byte[] placenum = Util.StrToByteArray(item.FileName);
                             // Every other entry is taken to be PLACEnnn.LZ4. Characters 5..7 are
                             // its digits, and subtracting 48, the code of '0', gives their value,
@@ -430,12 +424,7 @@ namespace BatteryLink.Pannel
                     using (MemoryStream memStr = new MemoryStream())
                     {
                         item.Extract(memStr);
-                        byte[] returnArray = new byte[memStr.Length];
-                        BinaryWriter writer =
-                            new BinaryWriter(new MemoryStream(returnArray));
-                        writer.Write(memStr.ToArray());
-                        Payload = new byte[memStr.Length];
-                        Payload = returnArray;
+                        Payload = memStr.ToArray();
 
                         byte[] data;
                         int copylen = Util.StrToByteArray(fileRoot).Length - 4; // delete string ".sdb"
@@ -512,7 +501,6 @@ namespace BatteryLink.Pannel
                         }
                         else if (!unitcheck)
                         {
-                            string val = item.FileName;
                             byte[] placenum = Util.StrToByteArray(item.FileName);
                             int place_p = (placenum[5] - 48) * 100 + (placenum[6] - 48) * 10 + (placenum[7] - 48);
                             File.WriteAllBytes(path + "\\PLACE" + string.Format("{0:000}", place_p) + ".LZ4", Payload);
@@ -585,12 +573,7 @@ namespace BatteryLink.Pannel
                     {
                         // merge one by one
                         item.Extract(memStr);
-                        byte[] returnArray = new byte[memStr.Length];
-                        BinaryWriter writer =
-                            new BinaryWriter(new MemoryStream(returnArray));
-                        writer.Write(memStr.ToArray());
-                        Payload = new byte[memStr.Length];
-                        Payload = returnArray;
+                        Payload = memStr.ToArray();
 
                         byte[] data;
                         // The output folder is the textBox15 path minus its .sdb suffix, cut from
@@ -700,11 +683,11 @@ namespace BatteryLink.Pannel
                                 }
 
                                 int dcount = 0;
-                                int elfk = 0;
+                                int usedDestSeen = 0;
                                 // Maps each used source slot to a destination slot. The used
                                 // destination slots are scanned in order, and the first one whose
-                                // 2048 bytes are identical becomes the mapping. elfk counts the
-                                // used destination slots seen. When it reaches dNumDestDB without
+                                // 2048 bytes are identical becomes the mapping. usedDestSeen counts
+                                // the used destination slots seen. When it reaches dNumDestDB without
                                 // a match, the source entry is copied into the lowest destination
                                 // slot whose flag is clear, and that slot's flag and bitmap bit
                                 // are set, so the entries after it count the slot as used.
@@ -715,12 +698,12 @@ namespace BatteryLink.Pannel
                                     if (bSrcDB[src])
                                     {
                                         dcount++;
-                                        elfk = 0;
+                                        usedDestSeen = 0;
                                         for (int dst = 0; dst < 200; dst++)
                                         {
                                             if (bDestDB[dst])
                                             {
-                                                elfk++;
+                                                usedDestSeen++;
                                                 // check redundancy
                                                 if (CompareByteArray(bytes, bytes1, 128 + 2048 * src, 128 + 2048 * dst, 2048))
                                                 {
@@ -735,23 +718,19 @@ namespace BatteryLink.Pannel
                                             // This check runs on every dst, not only on used ones,
                                             // so with dNumDestDB == 0 it fires at dst = 0 straight
                                             // away.
-                                            if (dNumDestDB == elfk)
+                                            if (dNumDestDB == usedDestSeen)
                                             {
-                                                for (int elf = 0; elf < 200; elf++)
+                                                for (int freeSlot = 0; freeSlot < 200; freeSlot++)
                                                 {
-                                                    if (bDestDB[elf] == false)
+                                                    if (bDestDB[freeSlot] == false)
                                                     {
-                                                        dModifiedDB[src] = elf;
-                                                        Array.Copy(bytes, 128 + 2048 * src, bytes1, 128 + 2048 * elf, 2048);
-                                                        // Sets the bitmap bit for slot elf: byte 3 + elf/8,
-                                                        // mask 128 >> elf%8. For elf = 13 this is byte 4 and
-                                                        // mask 0x04.
-                                                        int k = elf / 8 + 3;
-                                                        int p = elf % 8;
-                                                        int a = (128 >> p);
-                                                        int b = bytes1[k];
-                                                        bytes1[k] = (byte)(b | a);
-                                                        bDestDB[elf] = true;
+                                                        dModifiedDB[src] = freeSlot;
+                                                        Array.Copy(bytes, 128 + 2048 * src, bytes1, 128 + 2048 * freeSlot, 2048);
+                                                        // Sets the bitmap bit of freeSlot: byte 3 + freeSlot/8, mask
+                                                        // 128 >> freeSlot%8. For freeSlot = 13 this is byte 4 and mask
+                                                        // 0x04.
+                                                        bytes1[freeSlot / 8 + 3] |= (byte)(128 >> (freeSlot % 8));
+                                                        bDestDB[freeSlot] = true;
                                                         dNumDestDB++;
                                                         break;
                                                     }
@@ -839,16 +818,16 @@ namespace BatteryLink.Pannel
                                 }
                                 // Copies source records unitNumBegin..unitNumEnd as one block into
                                 // the destination, starting at record unitDestBeginUnit. With
-                                // begin 2, end 4 and dest 7: num = 1036, num1 = 1548 and num2 =
-                                // 3616, so bytes 1036..2583 go to 3616..5163. Records past the
-                                // 250th are dropped; the PLACE loop below then says there is no
-                                // more place.
-                                int num = 4 + 516 * unitNumBegin;
-                                int num1 = (unitNumEnd - unitNumBegin + 1) * 516;
-                                int num2 = 4 + 516 * unitDestBeginUnit; // Begin of destination unit
-                                for (long l = 0; l < num1 && num2 + l < bytes1.Length; l++)
+                                // begin 2, end 4 and dest 7: srcOffset = 1036, copyLength = 1548
+                                // and destOffset = 3616, so bytes 1036..2583 go to 3616..5163.
+                                // Records past the 250th are dropped; the PLACE loop below then
+                                // says there is no more place.
+                                int srcOffset = 4 + 516 * unitNumBegin;
+                                int copyLength = (unitNumEnd - unitNumBegin + 1) * 516;
+                                int destOffset = 4 + 516 * unitDestBeginUnit; // Begin of destination unit
+                                for (long l = 0; l < copyLength && destOffset + l < bytes1.Length; l++)
                                 {
-                                    bytes1[num2 + l] = bytes[num + l];
+                                    bytes1[destOffset + l] = bytes[srcOffset + l];
                                 }
                                 // make a new DB list
                                 int count = unitDestBeginUnit;
@@ -858,9 +837,9 @@ namespace BatteryLink.Pannel
                                     {
                                         int new_DB_num = dModifiedDB[dSrcDB[l] - 1] + 1;
 
-                                        int num3 = 4 + 516 * (count + 1) - 4;
-                                        bytes1[num3] = (byte)(new_DB_num & 0xFF);
-                                        bytes1[num3 + 1] = (byte)((new_DB_num >> 8) & 0xFF);
+                                        int refOffset = 4 + 516 * (count + 1) - 4;
+                                        bytes1[refOffset] = (byte)(new_DB_num & 0xFF);
+                                        bytes1[refOffset + 1] = (byte)((new_DB_num >> 8) & 0xFF);
                                     }
 
                                     count++;
@@ -891,11 +870,11 @@ namespace BatteryLink.Pannel
                             int count2 = unitDestBeginUnit;
                             for (int l = unitNumBegin; l <= unitNumEnd; l++)
                             {
-                                int num3 = l + 1;
-                                int num4 = count2 + 1;
-                                string srcfile = srcCommonPath + "\\PLACE" + string.Format("{0:000}", num3) + ".LZ4";
-                                string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", num4) + ".LZ4";
-                                if (num3 <= 250 && num4 <= 250)
+                                int srcUnit = l + 1;
+                                int destUnit = count2 + 1;
+                                string srcfile = srcCommonPath + "\\PLACE" + string.Format("{0:000}", srcUnit) + ".LZ4";
+                                string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", destUnit) + ".LZ4";
+                                if (srcUnit <= 250 && destUnit <= 250)
                                 {
                                     // The third argument lets the copy replace a destination unit
                                     // that already has this number.
@@ -943,7 +922,6 @@ namespace BatteryLink.Pannel
                         }
                         else
                         {
-                            string val = item.FileName;
                             byte[] placenum = Util.StrToByteArray(item.FileName);
                             int place_p = (placenum[5] - 48) * 100 + (placenum[6] - 48) * 10 + (placenum[7] - 48);
                             string place = path + "\\PLACE" + string.Format("{0:000}", place_p) + ".LZ4";
@@ -1040,12 +1018,7 @@ namespace BatteryLink.Pannel
                     {
                         // merge one by one
                         item.Extract(memStr);
-                        byte[] returnArray = new byte[memStr.Length];
-                        BinaryWriter writer =
-                            new BinaryWriter(new MemoryStream(returnArray));
-                        writer.Write(memStr.ToArray());
-                        Payload = new byte[memStr.Length];
-                        Payload = returnArray;
+                        Payload = memStr.ToArray();
 
                         byte[] data;
                         int copylen = fileRoot_d.Length - 4; // delete string ".sdb"
@@ -1146,18 +1119,18 @@ namespace BatteryLink.Pannel
                                 }
 
                                 int dcount = 0;
-                                int elfk = 0;
+                                int usedDestSeen = 0;
                                 for (int src = 0; src < 200; src++)
                                 {
                                     if (bSrcDB[src])
                                     {
                                         dcount++;
-                                        elfk = 0;
+                                        usedDestSeen = 0;
                                         for (int dst = 0; dst < 200; dst++)
                                         {
                                             if (bDestDB[dst])
                                             {
-                                                elfk++;
+                                                usedDestSeen++;
                                                 // check redundancy
                                                 if (CompareByteArray(bytes, bytes1, 128 + 2048 * src, 128 + 2048 * dst, 2048))
                                                 {
@@ -1166,20 +1139,16 @@ namespace BatteryLink.Pannel
                                                 }
                                             }
 
-                                            if (dNumDestDB == elfk)
+                                            if (dNumDestDB == usedDestSeen)
                                             {
-                                                for (int elf = 0; elf < 200; elf++)
+                                                for (int freeSlot = 0; freeSlot < 200; freeSlot++)
                                                 {
-                                                    if (bDestDB[elf] == false)
+                                                    if (bDestDB[freeSlot] == false)
                                                     {
-                                                        dModifiedDB[src] = elf;
-                                                        Array.Copy(bytes, 128 + 2048 * src, bytes1, 128 + 2048 * elf, 2048);
-                                                        int k = elf / 8 + 3;
-                                                        int p = elf % 8;
-                                                        int a = (128 >> p);
-                                                        int b = bytes1[k];
-                                                        bytes1[k] = (byte)(b | a);
-                                                        bDestDB[elf] = true;
+                                                        dModifiedDB[src] = freeSlot;
+                                                        Array.Copy(bytes, 128 + 2048 * src, bytes1, 128 + 2048 * freeSlot, 2048);
+                                                        bytes1[freeSlot / 8 + 3] |= (byte)(128 >> (freeSlot % 8));
+                                                        bDestDB[freeSlot] = true;
                                                         dNumDestDB++;
                                                         break;
                                                     }
@@ -1258,12 +1227,12 @@ namespace BatteryLink.Pannel
                                     numBytesRead1 += n;
                                     numBytesToRead1 -= n;
                                 }
-                                int num = 4 + 516 * unitNumBegin;
-                                int num1 = (unitNumEnd - unitNumBegin + 1) * 516;
-                                int num2 = 4 + 516 * unitDestBeginUnit; // Begin of destination unit
-                                for (long l = 0; l < num1 && num2 + l < bytes1.Length; l++)
+                                int srcOffset = 4 + 516 * unitNumBegin;
+                                int copyLength = (unitNumEnd - unitNumBegin + 1) * 516;
+                                int destOffset = 4 + 516 * unitDestBeginUnit; // Begin of destination unit
+                                for (long l = 0; l < copyLength && destOffset + l < bytes1.Length; l++)
                                 {
-                                    bytes1[num2 + l] = bytes[num + l];
+                                    bytes1[destOffset + l] = bytes[srcOffset + l];
                                 }
                                 // make a new DB list
                                 int count = unitDestBeginUnit;
@@ -1273,9 +1242,9 @@ namespace BatteryLink.Pannel
                                     {
                                         int new_DB_num = dModifiedDB[dSrcDB[l] - 1] + 1;
 
-                                        int num3 = 4 + 516 * (count + 1) - 4;
-                                        bytes1[num3] = (byte)(new_DB_num & 0xFF);
-                                        bytes1[num3 + 1] = (byte)((new_DB_num >> 8) & 0xFF);
+                                        int refOffset = 4 + 516 * (count + 1) - 4;
+                                        bytes1[refOffset] = (byte)(new_DB_num & 0xFF);
+                                        bytes1[refOffset + 1] = (byte)((new_DB_num >> 8) & 0xFF);
                                     }
 
                                     count++;
@@ -1300,11 +1269,11 @@ namespace BatteryLink.Pannel
                             int count2 = unitDestBeginUnit;
                             for (int l = unitNumBegin; l <= unitNumEnd; l++)
                             {
-                                int num3 = l + 1;
-                                int num4 = count2 + 1;
-                                string srcfile = srcCommonPath + "\\PLACE" + string.Format("{0:000}", num3) + ".LZ4";
-                                string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", num4) + ".LZ4";
-                                if (num3 <= 250 && num4 <= 250)
+                                int srcUnit = l + 1;
+                                int destUnit = count2 + 1;
+                                string srcfile = srcCommonPath + "\\PLACE" + string.Format("{0:000}", srcUnit) + ".LZ4";
+                                string desfile = destCommonPath + "\\PLACE" + string.Format("{0:000}", destUnit) + ".LZ4";
+                                if (srcUnit <= 250 && destUnit <= 250)
                                 {
                                     if (bSrcUnit[l]) File.Copy(srcfile, desfile, true);
                                 }
@@ -1346,7 +1315,6 @@ namespace BatteryLink.Pannel
                         }
                         else
                         {
-                            string val = item.FileName;
                             byte[] placenum = Util.StrToByteArray(item.FileName);
                             int place_p = (placenum[5] - 48) * 100 + (placenum[6] - 48) * 10 + (placenum[7] - 48);
                             string place = path + "\\PLACE" + string.Format("{0:000}", place_p) + ".LZ4";
