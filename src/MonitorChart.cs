@@ -1,14 +1,10 @@
 using System;
-using System.
-Collections.Generic;
-using System.
-ComponentModel;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Data.OleDb;
-using System.
-Drawing;
-using System.
-Windows.Forms;
+using System.Drawing;
+using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.IO;
 using System.Text;
@@ -307,7 +303,7 @@ namespace BatteryLink
             itemCapture.Name = @"Capture";
             legend.CustomItems.Add(itemCapture);
 
-            // Added after Capture, so items 0 to 7 keep the indices SaveCsv relies on.
+            // Added after Capture, so items 0 to 7 keep the indices SaveExcel relies on.
             var itemSetting = new LegendItem
             {
                 BorderColor = Color.White,
@@ -516,7 +512,6 @@ namespace BatteryLink
         private double voltMean, currentMean, impedanceMean, tempratureMean;
 
         private bool allChart = false;
-        Random random = new Random();
 
         /// <summary>
         /// Only queues the reading; plotting, means and zoom updates happen in pointAddTimer_Tick.
@@ -705,7 +700,7 @@ namespace BatteryLink
                 }
                 else if (legendItem.Name == "Save")
                 {
-                    SaveCsv();
+                    SaveExcel();
                 }
                 else if (legendItem.Name == "Setting")
                 {
@@ -917,7 +912,7 @@ namespace BatteryLink
 
         private string savePath;
 
-        private void SaveCsv()
+        private void SaveExcel()
         {
             // The Save legend item acts as a toggle: while an export runs, clicking it requests
             // cancellation instead of starting a second one.
@@ -1056,7 +1051,7 @@ namespace BatteryLink
 
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Restores the Save text and the Reset icon that SaveCsv changed, whether the export
+            // Restores the Save text and the Reset icon that SaveExcel changed, whether the export
             // finished, failed or was cancelled.
             panel2.Visible = false;
             if (e.Error != null)
