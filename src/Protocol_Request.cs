@@ -336,9 +336,9 @@ namespace BatteryLink
             Direction = DEFINE.PC_TO_DEVICE;
             byte[] raw = new byte[2];
 
-            BinaryWriter br = new BinaryWriter(new MemoryStream(raw));
+            BinaryWriter writer = new BinaryWriter(new MemoryStream(raw));
             // A ushort is written as two bytes, low byte first.
-            br.Write(unitnum);
+            writer.Write(unitnum);
             Payload = raw;
         }
 

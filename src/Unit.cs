@@ -150,9 +150,9 @@ namespace BatteryLink
         /// <summary>
         /// Gives the raw total seconds in the current culture, unlike the double overload.
         /// </summary>
-        public static string GetStringElapseTime(TimeSpan tmp)
+        public static string GetStringElapseTime(TimeSpan time)
         {
-            return tmp.TotalSeconds.ToString() ;
+            return time.TotalSeconds.ToString() ;
         }
     }
 }
