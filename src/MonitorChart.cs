@@ -411,7 +411,7 @@ namespace BatteryLink
                 {
                     // A strip line with no interval is drawn once at IntervalOffset.
                     // RefreshCustomGrid moves that offset to the running mean.
-                    var v = new StripLine
+                    var meanLine = new StripLine
                                 {
                                     BorderColor = Color.FromArgb(252, 180, 65),
                                     BorderWidth = 2,
@@ -421,7 +421,7 @@ namespace BatteryLink
                                     Text = chart1.ChartAreas[n].Name + @" Mean",
                                     TextLineAlignment = StringAlignment.Far
                                 };
-                    chart1.ChartAreas[n].AxisY.StripLines.Add(v);
+                    chart1.ChartAreas[n].AxisY.StripLines.Add(meanLine);
                 }
             }
             chart1.ChartAreas["AllVoCu"].Position = new ElementPosition(8, 10, 84, 90);
@@ -551,14 +551,14 @@ namespace BatteryLink
                 // ALL2 has no series of its own. Its Y axes show impedance and temperature labels
                 // by copying the scale of AllImTe, whose own Y axes are disabled in the combined
                 // view. Remove this copy and ALL2 shows a default scale.
-                var a = chart1.ChartAreas["ALL2"].AxisY;
-                a.Minimum = chart1.ChartAreas["AllImTe"].AxisY.Minimum;
-                a.Maximum = chart1.ChartAreas["AllImTe"].AxisY.Maximum;
-                ChartUtil.GetValueLabel(a, Unit.UnitType.Impedance);
-                var b = chart1.ChartAreas["ALL2"].AxisY2;
-                b.Minimum = chart1.ChartAreas["AllImTe"].AxisY2.Minimum;
-                b.Maximum = chart1.ChartAreas["AllImTe"].AxisY2.Maximum;
-                ChartUtil.GetValueLabel(b, Unit.UnitType.Celsius);
+                var impedanceAxis = chart1.ChartAreas["ALL2"].AxisY;
+                impedanceAxis.Minimum = chart1.ChartAreas["AllImTe"].AxisY.Minimum;
+                impedanceAxis.Maximum = chart1.ChartAreas["AllImTe"].AxisY.Maximum;
+                ChartUtil.GetValueLabel(impedanceAxis, Unit.UnitType.Impedance);
+                var temperatureAxis = chart1.ChartAreas["ALL2"].AxisY2;
+                temperatureAxis.Minimum = chart1.ChartAreas["AllImTe"].AxisY2.Minimum;
+                temperatureAxis.Maximum = chart1.ChartAreas["AllImTe"].AxisY2.Maximum;
+                ChartUtil.GetValueLabel(temperatureAxis, Unit.UnitType.Celsius);
             }
             else
             {
